@@ -1,0 +1,44 @@
+using AdventureLib;
+using PixelEngine;
+
+using static Alone.Thing;
+
+namespace Alone
+{
+    /// <summary>
+    /// Laundry room one floor below the ground level.
+    /// </summary>
+    public class LaundryRoom : InsideRoom
+    {
+        public LaundryRoom() : base("HouseFront", 2, 1, "LaundryRoom")
+        {
+            //detergent
+            Detergent det = new Detergent();
+            det.X = StartX + PixGame.PixelScale * 5;
+            det.Y = FloorMid - det.Height;
+            // The detergent records its floor level, presumably so it can drop or move back to it.
+            det.FloorLevel = FloorMid;
+            AddObject(det);
+
+            //furnace
+            Furnace furnace = new Furnace();
+            furnace.X = StartX + PixGame.PixelScale * 20;
+            // The furnace stands on the front floor band, unlike the other machines on the middle
+            // band.
+            furnace.Y = FloorFront - furnace.Height;
+            AddObject(furnace);
+
+            //washing machine
+            WashingMachine wash = new WashingMachine();
+            wash.X = StartX + PixGame.PixelScale * 60;
+            wash.Y = FloorMid - wash.Height;
+            AddObject(wash);
+
+            //clothes dryer
+            ClothesDryer dryer = new ClothesDryer();
+            dryer.X = StartX + PixGame.PixelScale * 85;
+            dryer.Y = FloorMid - dryer.Height;
+            AddObject(dryer);
+        }
+    }
+}

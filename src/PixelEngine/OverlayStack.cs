@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Android.Drm;
+
+namespace PixelEngine
+{
+    // Element with a child element that fills the wrapper
+    public class OverlayStack : UIElementWrapper
+    {
+        public int Count => elementStack.Count;
+
+        private Stack<UIElement> elementStack = new Stack<UIElement>();
+
+        /// <summary>
+        /// Only the top element is the child, so only it is laid out, drawn and given input.
+        /// </summary>
+        public void PushElement(UIElement element)
+        {
+            elementStack.Push(element);
+            Child = element;
+        }
+
+        public UIElement PopElement()
+        {
+            // Stack<T>.Pop throws InvalidOperationException when the stack is empty.
+            UIElement result = elementStack.Pop();
+            if (elementStack.Count > 0)
+            {
+                Child = elementStack.Peek();
+                return result;
+            }
+
+            Child = null;
+            return result;
+        }
+
+        public void Clear()
+        {
+            elementStack.Clear();
+            Child = null;
+        }
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+
+namespace PixelEngine
+{
+    /// <summary>
+    /// A configurable game state (separated from a game screen) similar to a scene
+    /// </summary>
+    public class PixGameState
+    {
+        /// <summary>
+        /// Base game state. The game calls Start, Update and Stop on it, and the drawing hooks are
+        /// called from PixGame2D.Draw.
+        /// </summary>
+        private string name;
+        private bool suspended;
+        private Action resumeAction;
+        private float transitionSeconds;
+        private float transitionSecondsSoFar;
+
+        public bool UpdateWhenPaused { get; set; }
+
+        public bool DrawScene { get; set; }
+
+        public string Name
+        {
+            get
+            {
+                return name;
+            }
+            set
+            {
+                name = value;
+            }
+        }
+
+        public bool Suspended
+        {
+            get
+            {
+                return suspended;
+            }
+            set
+            {
+                suspended = value;
+            }
+        }
+
+        public float TransitionSeconds
+        {
+            get
+            {
+                return transitionSeconds;
+            }
+            set
+            {
+                transitionSeconds = value;
+            }
+        }
+
+        public Action ResumeAction
+        {
+            get
+            {
+                return resumeAction;
+            }
+            set
+            {
+                resumeAction = value;
+            }
+        }
+
+        public PixGameState()
+        {
+            // Ordinary states freeze while the game is paused and let the scene draw underneath
+            // them.
+            UpdateWhenPaused = false;
+            DrawScene = true;
+        }
+
+        public virtual void Start()
+        {
+        }
+
+        public virtual void Update(float secondsElapsed)
+        {
+        }
+
+        /// <summary>
+        /// Counts the transition timer down. It returns false once the time is used up, and
+        /// otherwise returns what UpdateTransition returns.
+        /// </summary>
+        internal bool UpdateTransitionInternal(float secondsElapsed)
+        {
+            // transitionSecondsSoFar counts down from TransitionSeconds, which BeginTransition
+            // sets. Without BeginTransition it starts at 0 and the first call returns false.
+            transitionSecondsSoFar -= secondsElapsed;
+
+            if (transitionSecondsSoFar < 0)
+            {
+                return false;
+            }
+            else
+            {
+                // The value passed in is the remaining seconds divided by 0.5, not divided by
+                // TransitionSeconds. For example, 0.25 s left gives 0.5.
+                return UpdateTransition(transitionSecondsSoFar / 0.5f);
+            }
+        }
+
+        /// <summary>
+        /// Default: report the transition as still running for as long as time remains.
+        /// </summary>
+        public virtual bool UpdateTransition(float transitionPercent)
+        {
+            return true;
+        }
+
+        public virtual void BeginTransition()
+        {
+            transitionSecondsSoFar = transitionSeconds;
+        }
+
+        public virtual void Stop()
+        {
+        }
+
+        /// <summary>
+        /// Draws any non-graphics context 2d stuff, such as installing custom lighting effects
+        /// </summary>
+        public virtual void Render()
+        {
+        }
+
+        /// <summary>
+        /// draws all the images, which gives the option to depth sort in 3d mode and z-sort in 2d mode
+        /// </summary>
+        public virtual void DrawImages()
+        {
+        }
+
+        /// <summary>
+        /// Draws any UI or HUD elements. Similar to the 0.1 Draw, but now on its own
+        /// </summary>
+        public virtual void DrawImmediate()
+        {
+        }
+
+        /// <summary>
+        /// draws 3d stuff that isn't sprites, like the 3d models used for levels, in pix game 3d. Can be blank for pix game 2d games
+        /// </summary>
+        public virtual void Draw3D()
+        {
+        }
+        
+        /// <summary>
+        /// draws extra stuff after the background, sprites, and UI have been drawn
+        /// </summary>
+        public virtual void PostDraw()
+        {
+        }
+    }
+}
