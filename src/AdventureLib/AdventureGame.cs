@@ -9,9 +9,9 @@ namespace AdventureLib
 {
     public enum EActionContextDisplayType
     {
-        Controller = 0,
-        PC = 1,
-        Mobile = 2
+        GamePad = 0,
+        Keyboard = 1,
+        Touch = 2
     }
 
     /// <summary>

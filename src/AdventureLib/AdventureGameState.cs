@@ -588,7 +588,7 @@ namespace AdventureLib
             AddSideDoor(door, leftRoom, rightRoom, 0, 0);
         }
 
-        protected void AddSideDoor(SideDoor door, Room leftRoom, Room rightRoom, float xOffset, float yOffset)
+        protected void AddSideDoor(SideDoor door, Room leftRoom, Room rightRoom, float xOffset, float yOffset = 0)
         {
             // The door straddles the boundary, overhanging leftRoom's right edge by one scaled
             // pixel plus xOffset, and rests on leftRoom's front floor. It is added to leftRoom's

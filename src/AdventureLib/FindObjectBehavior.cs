@@ -40,7 +40,7 @@ namespace AdventureLib
         /// If the goal is already met the action runs at once and no behaviour is pushed. "Close
         /// enough" means within one PixelScale of FindXPosition.
         /// </summary>
-        public virtual void StartFindObject(RoomObject target, Action findAction, bool findContainingRoomOnly, bool stopInstantly)
+        public virtual void StartFindObject(RoomObject target, Action findAction, bool findContainingRoomOnly, bool stopInstantly = true)
         {
             if (Actor.Room == target.Room &&
                 (findContainingRoomOnly || Math.Abs(Actor.MidX - target.FindXPosition) < PixGame.PixelScale))

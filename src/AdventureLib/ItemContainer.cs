@@ -68,7 +68,7 @@ namespace AdventureLib
         /// A forced add skips the size and item checks, and when closed it just records the item
         /// without adding it to the room.
         /// </summary>
-        public virtual bool AddItem(InventoryItem item, bool force)
+        public virtual bool AddItem(InventoryItem item, bool force = true)
         {
             if (Item != null)
             {

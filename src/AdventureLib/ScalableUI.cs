@@ -45,7 +45,7 @@ namespace AdventureLib
         {
             // A tap on a button with a TapAction sends that action instead of a normal press; the
             // Down arrow uses it for Stomp.
-            if(!string.IsNullOrEmpty(TapAction) && gesture.GestureType == PixGesture.TouchType.Tap)
+            if(!string.IsNullOrEmpty(TapAction) && gesture.GestureType == EPixGestureType.Tap)
             {
                 PixGame.InputManager.AddPressed(TapAction);
                 return true;

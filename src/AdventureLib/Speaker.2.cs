@@ -5,32 +5,12 @@ using Microsoft.Xna.Framework;
 namespace AdventureLib
 {
     [Serializable]
-    public class Speaker: Person
+    public partial class Speaker
     {
-
-        public Speaker()
-        {
-           
-        }
 
         public Speaker(string name) : this()
         {
             Name = name;
-        }
-
-
-        public Speaker(PixEntityData data) : base(data)
-        {
-          
-        }
-
-      
-        /// <summary>
-        /// Ends only the speaker's activity, in place of whatever the base Kill does.
-        /// </summary>
-        protected override void Kill()
-        {
-            this.Active = false;
         }
 
         public override Microsoft.Xna.Framework.Rectangle BoundingBox

@@ -6,7 +6,7 @@ namespace AdventureLib
     /// <summary>
     /// An entity that shows a timed speech bubble above itself and can freeze while talking.
     /// </summary>
-    public class Speaker : InteractableEntity
+    public partial class Speaker : InteractableEntity
     {
         private float textSeconds;
         private float textSecondsSoFar;

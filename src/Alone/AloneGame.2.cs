@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 
 namespace Alone
 {
-	public class AloneGame : AdventureGame
+	public partial class AloneGame : AdventureGame
 	{
         public static bool IsKidsOnly { get; set; }
 

@@ -20,7 +20,7 @@ namespace Alone
 		/// Grid coordinates, in room units: (3, 1) starts at 3 * RoomWidth, 1 * RoomHeight.
 		/// </summary>
 		public AloneRoom(string zone, int startX, int startY, string backdropName) : this(
-				zone, startX * Room.RoomWidth, startY * Room.RoomHeight, backdropName)
+				zone, (float)(startX * Room.RoomWidth), (float)(startY * Room.RoomHeight), backdropName)
 		{
 		}
 		

@@ -13,7 +13,7 @@ namespace Alone
     {
         bool saidText;
 
-        public Bedroom() : base("HouseFront", 0, -29 * PixGame.PixelScale, "Bedroom")
+        public Bedroom() : base("HouseFront", 0, -29f * PixGame.PixelScale, "Bedroom")
         {
             //bed
             Bed bed = new Bed();

@@ -12,7 +12,7 @@ namespace Alone
     {
         public BrotherBed BrotherBed { get; private set; }
 
-        public BedroomBrother() : base("HouseBack", -Room.RoomWidth, -29 * PixGame.PixelScale, "BedroomBrother")
+        public BedroomBrother() : base("HouseBack", -Room.RoomWidth, -29f * PixGame.PixelScale, "BedroomBrother")
         {
             //window
             SideWindow win = new SideWindow();

@@ -8,7 +8,7 @@ namespace Alone
     {
         private bool awardedSmooth;
 
-        public Hallway() : base("HouseFront", Room.RoomWidth, -29 * PixGame.PixelScale, "Hallway")
+        public Hallway() : base("HouseFront", Room.RoomWidth, -29f * PixGame.PixelScale, "Hallway")
         {
             //kitty bed
             var bed = new KittyBed();

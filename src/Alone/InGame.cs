@@ -291,7 +291,7 @@ namespace Alone
             AddRoom("FrontFromBehind", new OutsideRoom("HouseBack", 1, 0, "FrontYard"));
             // Unlike the neighbouring rooms, this one passes offsets in scaled units: minus one
             // room width, and 77 pixels up.
-            AddRoom("RoofOutsideBack", new OutsideRoom("HouseBack", -Room.RoomWidth, -77 * PixGame.PixelScale, "RoofOutsideBack"));
+            AddRoom("RoofOutsideBack", new OutsideRoom("HouseBack", -Room.RoomWidth, -77f * PixGame.PixelScale, "RoofOutsideBack"));
             AddRoom("RoofOutsideFront", new OutsideRoom("HouseBack", 0, -2, "RoofOutsideFront"));
 
             //Middle

@@ -77,7 +77,7 @@ namespace Alone
             Animation.PlaySequence("Stand");
         }
 
-        public override bool AddItem(InventoryItem item, bool force)
+        public override bool AddItem(InventoryItem item, bool force = true)
         {
             if (base.AddItem(item, force))
             {

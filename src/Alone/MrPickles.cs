@@ -2,7 +2,6 @@ using System;
 
 using PixelEngine;
 using AdventureLib;
-using Android.Hardware;
 
 namespace Alone
 {

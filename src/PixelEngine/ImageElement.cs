@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -60,6 +61,11 @@ namespace PixelEngine
     /// Gets or sets the color to draw the image with
     /// </summary>
     public PixColor Color { get; set; }
+
+    /// <summary>
+    /// Gets or sets the action run when the image is tapped
+    /// </summary>
+    public Action<ImageElement> ClickAction { get; set; }
 
     /// <summary>
     /// Initializes a new ImageElement which defaults to having no image and a white color.
@@ -134,6 +140,16 @@ namespace PixelEngine
         else
           PixGame.Instance.UIGraphicsContext.DrawImage(image, (int)contentLayout.Offset.X, (int)contentLayout.Offset.Y, z, Color.MultiplyAlpha(ContentLayout.Alpha * Alpha), Scale, SpriteEffects);
       }
+    }
+
+    public override bool HandleGesture(PixGesture gesture)
+    {
+      if (ClickAction != null && gesture.GestureType == EPixGestureType.Tap && ContentLayout.ContainsPoint(gesture.Position))
+      {
+        ClickAction(this);
+        return true;
+      }
+      return base.HandleGesture(gesture);
     }
 
     protected override void GetContentSize(out float width, out float height)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Android.Drm;
 
 namespace PixelEngine
 {

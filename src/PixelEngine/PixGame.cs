@@ -219,6 +219,8 @@ namespace PixelEngine
 		private int minScaleHeight;
 		private int maxScaleHeight;
 		private float scaleFactor = 0;
+		private float fitWidth;
+		private float fitHeight;
 		private bool wasTrialMode;
 		private bool loadingContent = false;
 		List<FrameDelayedAction> frameDelayedActions = new List<FrameDelayedAction>();
@@ -270,9 +272,10 @@ namespace PixelEngine
     /// <param name="resizeScreen">True to also modify the screenWidth and screenHeight members of the game to the scaled values.</param>
     public void SetScreenScale(float scale, bool resizeScreen) {
 			ScreenScale = scale;
-			// A zero scaleFactor tells ResizeScreen to reapply this fixed scale and not the
-			// min/max search.
+			// A zero scaleFactor and fitHeight tell ResizeScreen to reapply this fixed scale and
+			// not the min/max search or the fitted area.
 			scaleFactor = 0;
+			fitHeight = 0;
       if(resizeScreen) {
 				// Each call divides the current size again. Calling this twice with resizeScreen
 				// set scales the size twice, for example 800 / 2 / 2 = 200.
@@ -324,6 +327,27 @@ namespace PixelEngine
 			screenHeight = currentScreenHeight;
 
       ScreenScale = scale;
+		}
+
+		/// <summary>
+		/// Scales the screen so that at least screenWidth by screenHeight game units fit on it, plus
+		/// padding units on every side (mobilePadding on a touch-only device), with extraHorizontalFraction
+		/// more width. A zero dimension follows the other one: width 0, height 768 and a fraction of
+		/// .25 keep at least 960 by 768 units on screen, and a wider screen shows more width.
+		/// </summary>
+		public void SetScreenScale(int screenWidth, int screenHeight, float padding, float mobilePadding, float extraHorizontalFraction) {
+			float edges = 2 * (IsTouchOnly ? mobilePadding : padding);
+			FitScreenScale((screenWidth != 0 ? screenWidth : screenHeight) * (1 + extraHorizontalFraction) + edges, (screenHeight != 0 ? screenHeight : screenWidth) + edges);
+		}
+
+		/// <summary>
+		/// Takes the largest scale at which width by height game units fit on the unscaled screen, and
+		/// keeps the area so that ResizeScreen fits it again.
+		/// </summary>
+		private void FitScreenScale(float width, float height) {
+			SetScreenScale(Math.Min(screenWidth / width, screenHeight / height), true);
+			fitWidth = width;
+			fitHeight = height;
 		}
 
 		public void SetGameHost(XNAGame gameHost)
@@ -406,6 +430,8 @@ namespace PixelEngine
 			// worked out again from the unscaled dimensions.
 			if (scaleFactor != 0) {
 				SetScreenScale(minScaleHeight, maxScaleHeight, minScaleWidth, maxScaleWidth, scaleFactor);
+			} else if (fitHeight != 0) {
+				FitScreenScale(fitWidth, fitHeight);
 			} else {
 				SetScreenScale(ScreenScale, true);
 			}

@@ -1,0 +1,80 @@
+using System.Text;
+
+namespace PixelEngine
+{
+    /// <summary>
+    /// Text placed in a scene, drawn with Font (the game's default font unless set). Its size is
+    /// the measured text times the scale.
+    /// </summary>
+    public class PixText : PixDrawable
+    {
+        private StringBuilder text = new StringBuilder();
+        private PixFont font;
+
+        public PixFont Font
+        {
+            get { return font ?? PixGame.Instance.DefaultFont; }
+            set { font = value; }
+        }
+
+        public string Text
+        {
+            get { return text.ToString(); }
+            set
+            {
+                text.Clear();
+                text.Append(value);
+            }
+        }
+
+        public override float Width
+        {
+            get
+            {
+                float textWidth;
+                float textHeight;
+                Font.MeasureString(text, Scale, out textWidth, out textHeight);
+                return textWidth;
+            }
+        }
+
+        public override float Height
+        {
+            get
+            {
+                float textWidth;
+                float textHeight;
+                Font.MeasureString(text, Scale, out textWidth, out textHeight);
+                return textHeight;
+            }
+        }
+
+        public void Append(string value)
+        {
+            text.Append(value);
+        }
+
+        public void Clear()
+        {
+            text.Clear();
+        }
+
+        public override void Draw()
+        {
+            if (!Visible)
+            {
+                return;
+            }
+
+            float x = X;
+            float y = Y;
+            if (DrawAbsolute)
+            {
+                x += Scene.CameraX;
+                y += Scene.CameraY;
+            }
+
+            Scene.DrawText(text, Font, x, y, Depth, Color, Scale);
+        }
+    }
+}
