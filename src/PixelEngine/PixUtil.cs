@@ -36,16 +36,18 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// True when the builder holds exactly the text, compared without making a string.
+        /// True when the builder holds exactly the text, compared without making a string. A null
+        /// builder or text counts as empty.
         /// </summary>
         public static bool CompareTo(StringBuilder builder, string text)
         {
-            if (text == null || builder.Length != text.Length)
+            int length = builder == null ? 0 : builder.Length;
+            if (length != (text == null ? 0 : text.Length))
             {
                 return false;
             }
 
-            for (int i = 0; i < text.Length; i++)
+            for (int i = 0; i < length; i++)
             {
                 if (builder[i] != text[i])
                 {

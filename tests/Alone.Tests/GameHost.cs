@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using PixelEngine;
 using StandIn;
 using Xunit;
@@ -48,7 +49,7 @@ namespace Alone.Tests
         public void OnGameThread(Action action)
         {
             Exception thrown = null;
-            blockOnUIThread.Invoke(null, new object[] { (Action)(() =>
+            var run = Task.Run(() => blockOnUIThread.Invoke(null, new object[] { (Action)(() =>
             {
                 try
                 {
@@ -58,7 +59,12 @@ namespace Alone.Tests
                 {
                     thrown = e;
                 }
-            }) });
+            }) }));
+            while (!run.Wait(100))
+            {
+                CheckGameRunning();
+            }
+
             if (thrown != null)
             {
                 throw new Exception("On the game thread: " + thrown.Message, thrown);
@@ -80,10 +86,7 @@ namespace Alone.Tests
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (true)
             {
-                if (launchException != null)
-                {
-                    throw new Exception("The game stopped: " + launchException.Message, launchException);
-                }
+                CheckGameRunning();
 
                 if (PixGame.Instance != null && PixGame.Instance.CurrentGameState != null && OnGameThread(condition))
                 {
@@ -96,6 +99,14 @@ namespace Alone.Tests
                 }
 
                 Thread.Sleep(20);
+            }
+        }
+
+        private void CheckGameRunning()
+        {
+            if (!gameThread.IsAlive)
+            {
+                throw new Exception("The game stopped: " + launchException, launchException);
             }
         }
 

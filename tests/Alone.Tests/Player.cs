@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using AdventureLib;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input.Touch;
+using PixelEngine;
+
+namespace Alone.Tests
+{
+    /// <summary>
+    /// Plays the game as a player on the phone would: taps on-screen buttons through the touch
+    /// panel and lets frames pass. Walking is skipped by placing the player where she would walk to.
+    /// </summary>
+    public class Player
+    {
+        private static readonly Action<int, TouchLocationState, Vector2, bool> addTouch = typeof(TouchPanel)
+            .GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) })
+            .CreateDelegate<Action<int, TouchLocationState, Vector2, bool>>();
+
+        private readonly GameHost host;
+        private int touchId = 100;
+
+        public Player(GameHost host)
+        {
+            this.host = host;
+        }
+
+        public static InGame Game
+        {
+            get { return InGame.Instance; }
+        }
+
+        public static AlonePlayer Girl
+        {
+            get { return InGame.Instance.Player; }
+        }
+
+        /// <summary>
+        /// Starts the day over in a freshly built house, the way the pause menu's Start Over does.
+        /// </summary>
+        public void NewGame()
+        {
+            host.OnGameThread(() => PixGame.Instance.SetGameState("InGame"));
+            Frames(10);
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                host.OnGameThread(() => { });
+            }
+        }
+
+        /// <summary>
+        /// Puts the girl on the floor of the named room, offset pixels (in art pixels) from its left.
+        /// </summary>
+        public void StandIn(string roomName, float offset)
+        {
+            host.OnGameThread(() =>
+            {
+                Room room = Game.GetRoom(roomName);
+                Girl.Stop();
+                Girl.Room = room;
+                Girl.X = room.StartX + offset * PixGame.PixelScale;
+                Girl.Y = room.FloorMid - Girl.Height;
+                Game.SetRoom(room);
+            });
+            Frames(5);
+        }
+
+        /// <summary>
+        /// Puts the girl in front of an object so that she touches it.
+        /// </summary>
+        public void StandAt(RoomObject target)
+        {
+            host.OnGameThread(() =>
+            {
+                Girl.Stop();
+                Girl.Room = target.Room;
+                Girl.MidX = target.MidX;
+                Girl.Y = target.Room.FloorMid - Girl.Height;
+                Game.SetRoom(target.Room);
+            });
+            Frames(5);
+        }
+
+        public void Tap(string buttonName)
+        {
+            Vector2 centre = host.OnGameThread(() =>
+            {
+                TouchButton button = FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName);
+                UILayout layout = button.ContentLayout;
+                return (layout.Offset + new Vector2(layout.Width / 2, layout.Height / 2)) * PixGame.ScreenScale;
+            });
+            int id = ++touchId;
+            host.OnGameThread(() => addTouch(id, TouchLocationState.Pressed, centre, false));
+            Frames(3);
+            host.OnGameThread(() => addTouch(id, TouchLocationState.Released, centre, false));
+            Frames(3);
+        }
+
+        /// <summary>
+        /// The girl's context prompts, as the action bar shows them.
+        /// </summary>
+        public string Said
+        {
+            get { return host.OnGameThread(() => Girl.Speaking ? Girl.TextBubble.Text.Text : null); }
+        }
+
+        public string SaidRaw()
+        {
+            return Girl.Speaking ? Girl.TextBubble.Text.Text : null;
+        }
+
+        private static TouchButton FindButton(UIElement element, string name)
+        {
+            if (element == null || !element.Visible)
+            {
+                return null;
+            }
+
+            if (element is TouchButton button && button.Name == name)
+            {
+                return button;
+            }
+
+            IEnumerable<UIElement> children = element is ListUIElement list ? list.Children : element is UIElementWrapper wrapper ? new[] { wrapper.Child } : Enumerable.Empty<UIElement>();
+            return children.Select(child => FindButton(child, name)).LastOrDefault(found => found != null);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System.Linq;
+using AdventureLib;
+using PixelEngine;
+using Xunit;
+
+namespace Alone.Tests
+{
+    [Collection("Game")]
+    public class PuzzleTests
+    {
+        private readonly GameHost host;
+        private readonly Player player;
+
+        public PuzzleTests(GameHost host)
+        {
+            this.host = host;
+            player = new Player(host);
+        }
+
+        private T Find<T>(string roomName) where T : RoomObject
+        {
+            return host.OnGameThread(() => Player.Game.GetRoom(roomName).GetRoomObjects().OfType<T>().First());
+        }
+
+        [Fact]
+        public void WineFromTheGarageFridgeOnTheKitchenTableDistractsMomAndOpensTheStairs()
+        {
+            player.NewGame();
+            StairsUp stairs = Find<StairsUp>("Kitchen");
+
+            player.StandAt(stairs);
+            player.Tap("Interact");
+            player.Frames(10);
+            Assert.Equal("Kitchen", host.OnGameThread(() => Player.Girl.Room.Name));
+            Assert.StartsWith("Finish your homework", host.OnGameThread(() => Mom.Instance.TextBubble.Text.Text));
+
+            player.StandAt(Find<Fridge>("Garage"));
+            player.Tap("Interact");
+            player.Tap("Item");
+            Assert.IsType<WineBottle>(host.OnGameThread(() => Player.Girl.Item));
+
+            player.StandAt(Find<Table>("Kitchen"));
+            player.Tap("Item");
+            Assert.True(host.OnGameThread(() => Mom.Instance.Distracted));
+
+            player.StandAt(stairs);
+            player.Tap("Interact");
+            host.WaitUntil(() => Player.Girl.Room.Name == "Hallway", 10);
+        }
+    }
+}
