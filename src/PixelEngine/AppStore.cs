@@ -11,12 +11,12 @@ namespace PixelEngine
         /// <summary>
         /// The game's id in the store: the Android package name.
         /// </summary>
-        public static string AppID = "com.brarafensoftware.alone";
+        public static string AppID = "com.example.alone";
 
         /// <summary>
         /// The store id of the full game, shown when a trial player chooses to buy it.
         /// </summary>
-        public static string UpsellAppID = "com.brarafensoftware.alone";
+        public static string UpsellAppID = "com.example.alone";
 
         /// <summary>
         /// A store for children only; the game then leaves out adult things.

@@ -7,7 +7,7 @@ namespace PixelEngine
 {
     /// <summary>
     /// Keeps one player's gamepad state from one update to the next: the buttons that went down
-    /// or came up between them, button repeat while held, and the pad's vibration.
+    /// or came up between them, and the pad's vibration.
     /// </summary>
     public class GamePadManager
     {
@@ -15,7 +15,6 @@ namespace PixelEngine
 
         GamePadState previousState;
         GamePadState currentState;
-        float[] heldSeconds = new float[allButtons.Length];
         List<Buttons> pressedButtons = new List<Buttons>();
         List<Buttons> releasedButtons = new List<Buttons>();
         PlayerIndex playerIndex;
@@ -38,8 +37,7 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// Buttons pressed at this update: those that went down since the last one, and held
-        /// buttons repeating (see RepeatDelay).
+        /// Buttons pressed at this update: those that went down since the last one.
         /// </summary>
         public List<Buttons> PressedButtons
         {
@@ -47,8 +45,9 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// Seconds between repeats of a held button; a held button is pressed again each time
-        /// this much time has passed. 0 or less turns repeat off.
+        /// Seconds between repeats of a held button, kept in step with PixInputManager.RepeatDelay.
+        /// A held button repeats through its input mapping (InputMappingBase.CheckRepeat), as a
+        /// held key does, so the pad reports only fresh presses.
         /// </summary>
         public float RepeatDelay { get; set; }
 
@@ -71,7 +70,7 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// Reads the pad and works out the pressed, repeated and released buttons.
+        /// Reads the pad and works out the pressed and released buttons.
         /// </summary>
         public void Update(float secondsElapsed)
         {
@@ -90,21 +89,8 @@ namespace PixelEngine
                 if (down && !wasDown)
                 {
                     pressedButtons.Add(button);
-                    heldSeconds[i] = 0;
                 }
-                else if (down)
-                {
-                    if (RepeatDelay > 0)
-                    {
-                        heldSeconds[i] += secondsElapsed;
-                        if (heldSeconds[i] > RepeatDelay)
-                        {
-                            heldSeconds[i] -= RepeatDelay;
-                            pressedButtons.Add(button);
-                        }
-                    }
-                }
-                else if (wasDown)
+                else if (!down && wasDown)
                 {
                     releasedButtons.Add(button);
                 }

@@ -64,6 +64,20 @@ namespace PixelEngine
             graphicsContext = Scene?.GraphicsContext;
         }
 
+        /// <summary>
+        /// Where the object is drawn in the scene: its position, moved along with the camera when
+        /// DrawAbsolute.
+        /// </summary>
+        protected float DrawX
+        {
+            get { return DrawAbsolute ? X + Scene.CameraX : X; }
+        }
+
+        protected float DrawY
+        {
+            get { return DrawAbsolute ? Y + Scene.CameraY : Y; }
+        }
+
         protected virtual void UpdateSize()
         {
             if (image != null)
@@ -86,18 +100,10 @@ namespace PixelEngine
                 return;
             }
 
-            float x = X;
-            float y = Y;
-            if (DrawAbsolute)
-            {
-                x += Scene.CameraX;
-                y += Scene.CameraY;
-            }
-
             Rectangle source;
             SpriteEffects spriteEffects;
             GetDrawSource(out source, out spriteEffects);
-            Scene.DrawImage(image, x, y, Depth, ref source, Color, scale, spriteEffects);
+            Scene.DrawImage(image, DrawX, DrawY, Depth, ref source, Color, scale, spriteEffects);
         }
     }
 }

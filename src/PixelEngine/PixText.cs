@@ -66,15 +66,7 @@ namespace PixelEngine
                 return;
             }
 
-            float x = X;
-            float y = Y;
-            if (DrawAbsolute)
-            {
-                x += Scene.CameraX;
-                y += Scene.CameraY;
-            }
-
-            Scene.DrawText(text, Font, x, y, Depth, Color, Scale);
+            Scene.DrawText(text, Font, DrawX, DrawY, Depth, Color, Scale);
         }
     }
 }
