@@ -98,6 +98,8 @@ namespace Alone
             AddSound("GlassBreak");
             AddSound("DogHowl");
             AddSound("Rhodes");
+            AddSound("LockedDoor");
+            AddSound("Bounce");
 
             // Input and sounds are set up before any game state is created.
             ConfigureInput();

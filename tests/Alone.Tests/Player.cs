@@ -55,20 +55,12 @@ namespace Alone.Tests
         }
 
         /// <summary>
-        /// Puts the girl on the floor of the named room, offset pixels (in art pixels) from its left.
+        /// Puts the girl on the floor of the named room, her middle offset pixels (in art pixels)
+        /// from its left.
         /// </summary>
         public void StandIn(string roomName, float offset)
         {
-            host.OnGameThread(() =>
-            {
-                Room room = Game.GetRoom(roomName);
-                Girl.Stop();
-                Girl.Room = room;
-                Girl.X = room.StartX + offset * PixGame.PixelScale;
-                Girl.Y = room.FloorMid - Girl.Height;
-                Game.SetRoom(room);
-            });
-            Frames(5);
+            Place(() => (Game.GetRoom(roomName), Game.GetRoom(roomName).StartX + offset * PixGame.PixelScale));
         }
 
         /// <summary>
@@ -76,18 +68,50 @@ namespace Alone.Tests
         /// </summary>
         public void StandAt(RoomObject target)
         {
+            Place(() => (target.Room, target.MidX));
+        }
+
+        /// <summary>
+        /// Walking is skipped, but as a player she must first be free to walk.
+        /// </summary>
+        private void Place(Func<(Room, float)> where)
+        {
+            host.WaitUntil(() => Girl.CanInteract, 10);
             host.OnGameThread(() =>
             {
+                (Room room, float midX) = where();
                 Girl.Stop();
-                Girl.Room = target.Room;
-                Girl.MidX = target.MidX;
-                Girl.Y = target.Room.FloorMid - Girl.Height;
-                Game.SetRoom(target.Room);
+                Girl.Room = room;
+                Girl.MidX = midX;
+                Girl.Y = room.FloorMid - Girl.Height;
+                Game.SetRoom(room);
             });
             Frames(5);
         }
 
+        /// <summary>
+        /// The first object of type T in the named room.
+        /// </summary>
+        public T Find<T>(string roomName) where T : RoomObject
+        {
+            return host.OnGameThread(() => Game.GetRoom(roomName).GetRoomObjects().OfType<T>().First());
+        }
+
+        /// <summary>
+        /// Taps a button once the girl is free to act (a line she says may freeze her; driving the
+        /// car freezes her too, but then the buttons drive).
+        /// </summary>
         public void Tap(string buttonName)
+        {
+            host.WaitUntil(() => Girl.CanInteract || Girl.ControllingCar, 10);
+            Hold(buttonName, () => true, 1);
+        }
+
+        /// <summary>
+        /// Keeps a finger on the button until the condition holds (at least three frames), then
+        /// lifts it.
+        /// </summary>
+        public void Hold(string buttonName, Func<bool> until, double seconds)
         {
             Vector2 centre = host.OnGameThread(() =>
             {
@@ -98,8 +122,15 @@ namespace Alone.Tests
             int id = ++touchId;
             host.OnGameThread(() => addTouch(id, TouchLocationState.Pressed, centre, false));
             Frames(3);
-            host.OnGameThread(() => addTouch(id, TouchLocationState.Released, centre, false));
-            Frames(3);
+            try
+            {
+                host.WaitUntil(until, seconds);
+            }
+            finally
+            {
+                host.OnGameThread(() => addTouch(id, TouchLocationState.Released, centre, false));
+                Frames(3);
+            }
         }
 
         /// <summary>
@@ -113,6 +144,14 @@ namespace Alone.Tests
         public string SaidRaw()
         {
             return Girl.Speaking ? Girl.TextBubble.Text.Text : null;
+        }
+
+        /// <summary>
+        /// The label of the named on-screen button, or null when none shows.
+        /// </summary>
+        public string ButtonText(string buttonName)
+        {
+            return host.OnGameThread(() => (FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName) as TextTouchButton)?.Text);
         }
 
         private static TouchButton FindButton(UIElement element, string name)

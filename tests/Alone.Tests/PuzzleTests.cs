@@ -1,4 +1,3 @@
-using System.Linq;
 using AdventureLib;
 using PixelEngine;
 using Xunit;
@@ -17,16 +16,11 @@ namespace Alone.Tests
             player = new Player(host);
         }
 
-        private T Find<T>(string roomName) where T : RoomObject
-        {
-            return host.OnGameThread(() => Player.Game.GetRoom(roomName).GetRoomObjects().OfType<T>().First());
-        }
-
         [Fact]
         public void WineFromTheGarageFridgeOnTheKitchenTableDistractsMomAndOpensTheStairs()
         {
             player.NewGame();
-            StairsUp stairs = Find<StairsUp>("Kitchen");
+            StairsUp stairs = player.Find<StairsUp>("Kitchen");
 
             player.StandAt(stairs);
             player.Tap("Interact");
@@ -34,12 +28,12 @@ namespace Alone.Tests
             Assert.Equal("Kitchen", host.OnGameThread(() => Player.Girl.Room.Name));
             Assert.StartsWith("Finish your homework", host.OnGameThread(() => Mom.Instance.TextBubble.Text.Text));
 
-            player.StandAt(Find<Fridge>("Garage"));
+            player.StandAt(player.Find<Fridge>("Garage"));
             player.Tap("Interact");
             player.Tap("Item");
             Assert.IsType<WineBottle>(host.OnGameThread(() => Player.Girl.Item));
 
-            player.StandAt(Find<Table>("Kitchen"));
+            player.StandAt(player.Find<Table>("Kitchen"));
             player.Tap("Item");
             Assert.True(host.OnGameThread(() => Mom.Instance.Distracted));
 
