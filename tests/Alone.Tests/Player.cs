@@ -134,16 +134,11 @@ namespace Alone.Tests
         }
 
         /// <summary>
-        /// The girl's context prompts, as the action bar shows them.
+        /// What the girl is saying, or null.
         /// </summary>
         public string Said
         {
             get { return host.OnGameThread(() => Girl.Speaking ? Girl.TextBubble.Text.Text : null); }
-        }
-
-        public string SaidRaw()
-        {
-            return Girl.Speaking ? Girl.TextBubble.Text.Text : null;
         }
 
         /// <summary>

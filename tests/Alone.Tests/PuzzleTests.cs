@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using AdventureLib;
 using PixelEngine;
 using Xunit;
@@ -40,6 +42,41 @@ namespace Alone.Tests
             player.StandAt(stairs);
             player.Tap("Interact");
             host.WaitUntil(() => Player.Girl.Room.Name == "Hallway", 10);
+        }
+
+        [Fact]
+        public void InTheTrialTheStairsShowTheUpsellWhoseButtonOpensTheGamesStorePage()
+        {
+            player.NewGame();
+            TextWriter console = Console.Out;
+            var printed = new StringWriter();
+            try
+            {
+                host.OnGameThread(() =>
+                {
+                    PixGame.Instance.GameHost.IsTrialMode = true;
+                    Mom.Instance.DrinkWine();
+                });
+                player.StandAt(player.Find<StairsUp>("Kitchen"));
+                player.Tap("Interact");
+                host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "PauseMenu", 5);
+                Assert.Equal("Kitchen", host.OnGameThread(() => Player.Girl.Room.Name));
+                Assert.Equal("Get Full Game", player.ButtonText("PurchaseGame"));
+
+                Console.SetOut(printed);
+                player.Tap("PurchaseGame");
+                Assert.Contains("market://details?id=com.example.alone", printed.ToString());
+            }
+            finally
+            {
+                Console.SetOut(console);
+                host.OnGameThread(() =>
+                {
+                    PixGame.Instance.GameHost.IsTrialMode = false;
+                    PixGame.Instance.PopAllGameStates();
+                    PixGame.Instance.ResumeGame();
+                });
+            }
         }
     }
 }

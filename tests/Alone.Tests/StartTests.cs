@@ -1,3 +1,4 @@
+using System.Linq;
 using PixelEngine;
 using Xunit;
 
@@ -22,6 +23,17 @@ namespace Alone.Tests
             Assert.Equal("Quiet, Please!", host.OnGameThread(() => PixGame.Instance.GameHost.Window.Title));
 
             host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "Intro", 15);
+        }
+
+        [Fact]
+        public void TheIntroSeatsTheGirlOnTheBusAndATapSkipsToTheGame()
+        {
+            host.OnGameThread(() => PixGame.Instance.SetGameState("Intro"));
+            Assert.Equal("Sit", host.OnGameThread(() => PixGame.Instance.Scene.Objects.OfType<GirlOnBus>().Single().Animation.CurrentSequence.Name));
+            host.WaitUntil(() => PixGame.Instance.Scene.Objects.OfType<GirlOnBus>().Single().Animation.CurrentSequence.Name == "StartOpen", 15);
+
+            new Player(host).Hold("Interrupt", () => true, 1);
+            host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "InGame", 5);
         }
     }
 }
