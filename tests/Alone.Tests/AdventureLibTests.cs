@@ -134,12 +134,11 @@ namespace Alone.Tests
             }
         }
 
-        [Fact]
-        public void FindObjectWalksBrotherThroughTheSideDoorToTheTargetAndRunsTheFindAction()
+        [Theory]
+        [InlineData("Bedroom", 60, "Kitty Bed")]
+        [InlineData("Hallway", 100, "Mirror")]
+        public void FindObjectWalksBrotherThroughTheSideDoorToTheTargetAndRunsTheFindAction(string startRoom, float startX, string targetName)
         {
-            string startRoom = "Bedroom";
-            float startX = 60;
-            string targetName = "Kitty Bed";
             player.NewGame();
             player.StandIn(startRoom, 10);
             RoomObject target = host.OnGameThread(() => Player.Game.AllRooms.SelectMany(r => r.GetRoomObjects()).First(o => o.Name == targetName));
