@@ -1,4 +1,5 @@
 using System.Text;
+using Microsoft.Xna.Framework;
 
 namespace PixelEngine
 {
@@ -29,24 +30,20 @@ namespace PixelEngine
 
         public override float Width
         {
-            get
-            {
-                float textWidth;
-                float textHeight;
-                Font.MeasureString(text, Scale, out textWidth, out textHeight);
-                return textWidth;
-            }
+            get { return Measure().X; }
         }
 
         public override float Height
         {
-            get
-            {
-                float textWidth;
-                float textHeight;
-                Font.MeasureString(text, Scale, out textWidth, out textHeight);
-                return textHeight;
-            }
+            get { return Measure().Y; }
+        }
+
+        private Vector2 Measure()
+        {
+            float textWidth;
+            float textHeight;
+            Font.MeasureString(text, Scale, out textWidth, out textHeight);
+            return new Vector2(textWidth, textHeight);
         }
 
         public void Append(string value)

@@ -233,7 +233,6 @@ namespace Alone.Tests
             // SDL's game-controller order, which a virtual controller maps its buttons and axes to.
             public const int ButtonA = 0;
             public const int DPadUp = 11;
-            public const int DPadDown = 12;
             public const int LeftX = 0;
 
             [UnmanagedFunctionPointer(CallingConvention.Cdecl)] private delegate int PushEventFn(byte[] sdlEvent);
