@@ -149,6 +149,25 @@ namespace Alone.Tests
             return host.OnGameThread(() => (FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName) as TextTouchButton)?.Text);
         }
 
+        /// <summary>
+        /// What the action prompt offers to do with the named button, or null when it offers
+        /// nothing.
+        /// </summary>
+        public string Prompt(string buttonName)
+        {
+            return host.OnGameThread(() => Texts(FindButton(Game.ActionContextDisplay, buttonName)).LastOrDefault());
+        }
+
+        private static IEnumerable<string> Texts(UIElement element)
+        {
+            return (element is TextBlock block ? new[] { block.Text } : Enumerable.Empty<string>()).Concat(Children(element).SelectMany(Texts));
+        }
+
+        private static IEnumerable<UIElement> Children(UIElement element)
+        {
+            return element is ListUIElement list ? list.Children : element is UIElementWrapper wrapper && wrapper.Child != null ? new[] { wrapper.Child } : Enumerable.Empty<UIElement>();
+        }
+
         private static TouchButton FindButton(UIElement element, string name)
         {
             if (element == null || !element.Visible)
@@ -161,8 +180,7 @@ namespace Alone.Tests
                 return button;
             }
 
-            IEnumerable<UIElement> children = element is ListUIElement list ? list.Children : element is UIElementWrapper wrapper ? new[] { wrapper.Child } : Enumerable.Empty<UIElement>();
-            return children.Select(child => FindButton(child, name)).LastOrDefault(found => found != null);
+            return Children(element).Select(child => FindButton(child, name)).LastOrDefault(found => found != null);
         }
     }
 }

@@ -173,8 +173,20 @@ namespace Alone.Tests
             Cupboard shelf = player.Find<Cupboard>("BedroomBrother");
             Use(shelf, "Item");
             Use(player.Find<ComicBook>("DiningRoom"), "Item");
-            host.WaitUntil(() => BrotherWithinReach(laundry.GetRoomObjects().OfType<Furnace>().First()), 30);
-            Use(Brother.Instance, "Item");
+            // Brother follows her there; she hands it over once the item prompt offers it to him,
+            // not to something nearer.
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (!host.OnGameThread(() => Brother.Instance.Reading))
+            {
+                Assert.True(DateTime.Now < end, "Brother took no comic");
+                host.WaitUntil(() => Brother.Instance.Room == Player.Girl.Room && Brother.Instance.DX == 0, 30);
+                player.StandAt(Brother.Instance);
+                if (player.Prompt("Item") == "Give Comic to Brother")
+                {
+                    player.Tap("Item");
+                }
+            }
+
             Use(shelf, "Item");
             Use(Brother.Instance, "Item");
             host.WaitUntil(() => Brother.Instance.InBed, 20);
@@ -229,18 +241,6 @@ namespace Alone.Tests
             host.WaitUntil(() => Player.Game.InCredits, 5);
             host.WaitUntil(() => !Player.Game.InCredits && Player.Game.PopupCount == 1, 30);
             Assert.Equal("Main Menu", player.ButtonText("ContinueOrBack"));
-        }
-
-        /// <summary>
-        /// Whether the girl can hand Brother something: he is not behind the furnace, and no shelf
-        /// or open machine beside him would take it first.
-        /// </summary>
-        private static bool BrotherWithinReach(Furnace furnace)
-        {
-            Brother brother = Brother.Instance;
-            return (brother.Room != furnace.Room || brother.BoundingBox.Left >= furnace.BoundingBox.Right)
-                && brother.Room.GetRoomObjects().OfType<ItemContainer>().All(container =>
-                    !container.CanItemInteract(Player.Girl.Item) || !container.BoundingBox.Intersects(brother.BoundingBox));
         }
 
         private void Check(Func<bool> quiet, string what)
