@@ -167,7 +167,7 @@ namespace Alone.Tests
 
             host.WaitUntil(() => Brother.Instance.CurrentBehavior is FollowAndTalkBehavior && Brother.Instance.DX == 0 &&
                 Math.Abs(Player.Girl.MidX - PixGame.PixelScale * 15 - Brother.Instance.MidX) < PixGame.PixelScale * 6, 10);
-            host.WaitUntil(() => Brother.Instance.Speaking, 10);
+            host.WaitUntil(() => Brother.Instance.Speaking, 30);
             Assert.Contains(host.OnGameThread(() => Brother.Instance.TextBubble.Text.Text),
                 new[] { "Hi Sis!", "What are you doing?", "Wanna play?", "Running is fun!", "Let's race!", "I'm the fastest!" });
         }

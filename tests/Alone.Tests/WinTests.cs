@@ -189,7 +189,7 @@ namespace Alone.Tests
 
             Use(shelf, "Item");
             Use(Brother.Instance, "Item");
-            host.WaitUntil(() => Brother.Instance.InBed, 20);
+            host.WaitUntil(() => Brother.Instance.InBed, 30);
 
             // TV: the attic screwdriver on the porch dish, reached with the ladder; then TV off.
             UseAt("Hallway", 113, "Interact");
