@@ -157,8 +157,25 @@ namespace Alone.Tests
             player.Hold("Right", () => Player.Game.CameraFocusEntity.X > laundry.StartX + 100 * PixGame.PixelScale
                 && Brother.Instance.MidX > laundry.StartX + 45 * PixGame.PixelScale, 10); // past the furnace and the machines
             player.Tap("Interact"); // stop driving
-            // Pyjamas: washed with the detergent and dried (Brother opens and shuts the machines
-            // too), then given to him once a comic sits him down.
+            // A comic sits him down, before he can open and shut the machines. She hands it over
+            // once the item prompt offers it to him, and where he won't sit in her way.
+            Use(player.Find<ComicBook>("DiningRoom"), "Item");
+            DateTime end = DateTime.Now.AddSeconds(90);
+            while (!host.OnGameThread(() => Brother.Instance.Reading))
+            {
+                Assert.True(DateTime.Now < end, "Brother took no comic");
+                player.StandAt(Brother.Instance);
+                if (player.Prompt("Item") == "Give Comic to Brother" && host.OnGameThread(BrotherClearOfShelvesAndMachines))
+                {
+                    player.Tap("Item");
+                }
+                else
+                {
+                    player.Frames(30);
+                }
+            }
+
+            // Pyjamas: washed with the detergent, dried, and put on him.
             WashingMachine washer = player.Find<WashingMachine>("LaundryRoom");
             ClothesDryer dryer = player.Find<ClothesDryer>("LaundryRoom");
             Use(player.Find<Detergent>("LaundryRoom"), "Item");
@@ -170,24 +187,6 @@ namespace Alone.Tests
             SetTo(dryer, () => dryer.Open, true, "Item", "Interact");
             host.WaitUntil(() => !((Pyjamas)dryer.Item).Wet, 15);
             SetTo(dryer, () => dryer.Open, true, "Item");
-            Cupboard shelf = player.Find<Cupboard>("BedroomBrother");
-            Use(shelf, "Item");
-            Use(player.Find<ComicBook>("DiningRoom"), "Item");
-            // Brother follows her there; she hands it over once the item prompt offers it to him,
-            // not to something nearer.
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while (!host.OnGameThread(() => Brother.Instance.Reading))
-            {
-                Assert.True(DateTime.Now < end, "Brother took no comic");
-                host.WaitUntil(() => Brother.Instance.Room == Player.Girl.Room && Brother.Instance.DX == 0, 30);
-                player.StandAt(Brother.Instance);
-                if (player.Prompt("Item") == "Give Comic to Brother")
-                {
-                    player.Tap("Item");
-                }
-            }
-
-            Use(shelf, "Item");
             Use(Brother.Instance, "Item");
             host.WaitUntil(() => Brother.Instance.InBed, 30);
 
@@ -241,6 +240,17 @@ namespace Alone.Tests
             host.WaitUntil(() => Player.Game.InCredits, 5);
             host.WaitUntil(() => !Player.Game.InCredits && Player.Game.PopupCount == 1, 30);
             Assert.Equal("Main Menu", player.ButtonText("ContinueOrBack"));
+        }
+
+        /// <summary>
+        /// Whether the girl, standing at any shelf or machine in Brother's room, would not touch
+        /// him: holding a comic he comes before them.
+        /// </summary>
+        private static bool BrotherClearOfShelvesAndMachines()
+        {
+            Brother brother = Brother.Instance;
+            return brother.Room.GetRoomObjects().OfType<ItemContainer>()
+                .All(container => Math.Abs(container.MidX - brother.MidX) > (brother.Width + Player.Girl.Width) / 2);
         }
 
         private void Check(Func<bool> quiet, string what)
