@@ -204,7 +204,7 @@ namespace AdventureLib
 				message = "This will overwrite your current progress.\n" + message;
 			}
 
-			ShowPopup(message, new DialogInput() { Text = "No", ButtonName = "ContinueOrBack", CloseOnInput = true }, new DialogInput() { Text = "Yes, Restart", ButtonName = "PurchaseGame", Action = ActuallyRestart });
+			ShowPopup(message, new DialogInput() { Text = "No", ButtonName = "ContinueOrBack", CloseOnInput = true }, new DialogInput() { Text = "Yes, Restart", ButtonName = "PurchaseGame", Action = ActuallyRestart, CloseOnInput = true });
 		}
 
 		private void ActuallyRestart()

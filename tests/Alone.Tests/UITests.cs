@@ -172,6 +172,20 @@ namespace Alone.Tests
 
                 Press("MenuBack");
                 host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "InGame" && !PixGame.Instance.Paused, 5);
+
+                // Start Over, "Yes, Restart": a new day, and the next menu opens without the question.
+                player.Tap("ShowPauseMenu");
+                host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "PauseMenu", 5);
+                Press("MenuNext");
+                host.WaitUntil(() => menu.SelectedIndex == 1, 5);
+                Press("MenuSelect");
+                host.WaitUntil(() => pause.PopupCount == 1, 5);
+                player.Hold("PurchaseGame", () => PixGame.Instance.CurrentGameStateName == "InGame", 5);
+                player.Tap("ShowPauseMenu");
+                host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "PauseMenu", 5);
+                Assert.Equal(0, host.OnGameThread(() => pause.PopupCount));
+                Press("MenuBack");
+                host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "InGame", 5);
             }
             finally
             {
