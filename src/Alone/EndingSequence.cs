@@ -14,7 +14,7 @@ namespace Alone
         public EndingSequence()
         {
             credits = new FadeCredits();
-            credits.Credits = new string[] { "Quiet, Please!", "A Brarafen Software Game" };
+            credits.Credits = new string[] { "A Brarafen Software Game" };
             credits.Centered = true;
 
             Steps = new SequenceStep[]

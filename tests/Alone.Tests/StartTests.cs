@@ -20,7 +20,7 @@ namespace Alone.Tests
             host.OnGameThread(() => PixGame.Instance.SetGameState("BrarafenLogo"));
             Assert.Equal("BrarafenLogo", host.OnGameThread(() => PixGame.Instance.CurrentGameStateName));
             Assert.True(host.OnGameThread(() => PixGame.IsTouchOnly));
-            Assert.Equal("Quiet, Please!", host.OnGameThread(() => PixGame.Instance.GameHost.Window.Title));
+            Assert.Equal("Alone", host.OnGameThread(() => PixGame.Instance.GameHost.Window.Title));
 
             host.WaitUntil(() => PixGame.Instance.CurrentGameStateName == "Intro", 15);
         }
