@@ -1,0 +1,145 @@
+using System.Linq;
+using AdventureLib;
+using Microsoft.Xna.Framework;
+using PixelEngine;
+using Xunit;
+
+namespace LibraryExample.Tests
+{
+    /// <summary>
+    /// Each library screen, opened by its word as the example opens it at its start, and used
+    /// through the touch screen.
+    /// </summary>
+    [Collection("Game")]
+    public class LibraryScreensTests
+    {
+        private readonly Alone.Tests.GameHost host;
+        private readonly Finger finger;
+
+        public LibraryScreensTests(Alone.Tests.GameHost host)
+        {
+            this.host = host;
+            finger = new Finger(host);
+        }
+
+        private static ExampleRoom Room
+        {
+            get { return (ExampleRoom)PixGame.Instance.GetGameState("InGame"); }
+        }
+
+        /// <summary>
+        /// What the example does at its start with the word: it reads its saves, builds its room
+        /// and opens the screen the word names.
+        /// </summary>
+        private void Start(string screen)
+        {
+            host.OnGameThread(() =>
+            {
+                PixSaveState.Load();
+                PixGame.Instance.PopAllGameStates();
+                PixGame.Instance.SetGameState("InGame");
+                ((ExampleGame)PixGame.Instance).Open(screen);
+            });
+            // Its first frames lay out the screen.
+            for (int frame = 0; frame < 3; frame++)
+            {
+                host.OnGameThread(() => { });
+            }
+        }
+
+        private void ForgetSaves()
+        {
+            host.OnGameThread(() =>
+            {
+                PixSaveState.DeleteAll();
+                PixSaveState.Save();
+                if (PixGame.Instance.SaveFileExists(ExampleLevelEditor.LevelFile))
+                    PixGame.Instance.StorageManager.DeleteFile(ExampleLevelEditor.LevelFile);
+            });
+        }
+
+        [Fact]
+        public void AnArcadeRoundFromInsertCoinToInitialsIsInTheTableAtTheNextStart()
+        {
+            ForgetSaves();
+            Start("arcade");
+            var arcade = host.OnGameThread(() => (MeteorsGame)PixGame.Instance.CurrentGameState);
+            Assert.Same(arcade, host.OnGameThread(() => Room.Cabinet.GameState));
+
+            finger.Tap("Play Game");
+            host.WaitUntil(() => arcade.PlayingGame, 5);
+            finger.Tap("ArcadeButton1");
+            Assert.Equal(MeteorsGame.MeteorScore, host.OnGameThread(() => arcade.Score));
+            host.WaitUntil(() => !arcade.PlayingGame, 20);
+            Assert.Equal(0, host.OnGameThread(() => arcade.LifeHandler.LivesRemaining));
+
+            finger.Tap("MenuDown");
+            for (int letter = 0; letter < 3; letter++)
+            {
+                finger.Tap("ArcadeButton1");
+            }
+            string initials = host.OnGameThread(() => PixSaveState.GetString("ArcadeInitials"));
+            Assert.Equal((initials, MeteorsGame.MeteorScore, true), host.OnGameThread(() => (arcade.HiScores[0].Name, arcade.HiScores[0].Score, arcade.HiScores[0].IsPlayerScore)));
+            finger.Tap("Back");
+            Assert.Equal("InGame", host.OnGameThread(() => PixGame.Instance.CurrentGameStateName));
+
+            host.OnGameThread(() => arcade.HiScores[0] = new HiScore());
+            Start("arcade");
+            Assert.Equal((initials, MeteorsGame.MeteorScore), host.OnGameThread(() => (arcade.HiScores[0].Name, arcade.HiScores[0].Score)));
+        }
+
+        [Fact]
+        public void TilesPaintedOnTheLevelUndoAndAreReadBackOnceSaved()
+        {
+            ForgetSaves();
+            Start("editor");
+            var editor = host.OnGameThread(() => (ExampleLevelEditor)PixGame.Instance.CurrentGameState);
+            byte tile = host.OnGameThread(() => editor.DrawTile);
+            Vector2 middle = host.OnGameThread(() => new Vector2(10.5f, 6.5f) * editor.TileContext.TileSize * editor.TileContext.Scale);
+
+            finger.TapAt(middle);
+            Assert.Equal(tile, host.OnGameThread(() => editor.EditLayer.Tiles[10, 6]));
+            finger.Tap("Undo");
+            Assert.Equal(0, host.OnGameThread(() => editor.EditLayer.Tiles[10, 6]));
+            finger.TapAt(middle);
+            finger.Tap("Save");
+            Assert.False(host.OnGameThread(() => editor.IsDirty));
+
+            Start("editor");
+            Assert.Equal(tile, host.OnGameThread(() => editor.EditLayer.Tiles[10, 6]));
+            Assert.Equal(1, host.OnGameThread(() => editor.EditLayer.Tiles.Cast<byte>().Count(painted => painted != 0)));
+        }
+
+        [Fact]
+        public void TheOtherGamesListShowsOverTheRoomAndBackClosesIt()
+        {
+            Start("other-games");
+            Assert.Equal("OtherGames", host.OnGameThread(() => PixGame.Instance.CurrentGameStateName));
+            Assert.Equal(2, host.OnGameThread(() => ((OtherGamesDisplay)((Dock)PixGame.Instance.UserInterface.RootUIElement).Children.OfType<NinePatch>().Single().Child)
+                .Children.OfType<HorizontalStack>().Single().Children.OfType<GameDisplay>().Count()));
+
+            finger.Tap("Back");
+            Assert.Equal("InGame", host.OnGameThread(() => PixGame.Instance.CurrentGameStateName));
+        }
+
+        [Fact]
+        public void AnObjectPlacedWithTheItemCursorIsInTheRoomAfterARestart()
+        {
+            ForgetSaves();
+            Start("decorate");
+            Assert.True(host.OnGameThread(() => Room.ItemCursorIsVisible));
+
+            finger.Tap("Items");
+            finger.Tap("Lamp x" + ExampleRoom.Lamps);
+            Assert.NotNull(host.OnGameThread(() => ItemPlacer.ActivePlacer));
+            finger.Tap("Item");
+            float x = host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single().X);
+            Assert.Equal(ExampleRoom.Lamps - 1, host.OnGameThread(() => ItemInventory.Instance.GetAvailable("Lamp")));
+
+            host.OnGameThread(() => PixGame.Instance.Exiting());
+            Start(null);
+            Assert.Equal(x, host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single().X));
+            Assert.Equal(ExampleRoom.Lamps - 1, host.OnGameThread(() => ItemInventory.Instance.GetAvailable("Lamp")));
+        }
+    }
+}
