@@ -15,6 +15,7 @@ namespace LibraryExample
 
         public ExampleGame(int screenWidth, int screenHeight) : base(screenWidth, screenHeight)
         {
+            // The game's placeholders, at the game's scale.
             PixGame.PixelScale = 8;
         }
 
