@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AdventureLib;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input.Touch;
 using PixelEngine;
 
 namespace Alone.Tests
@@ -15,16 +12,13 @@ namespace Alone.Tests
     /// </summary>
     public class Player
     {
-        private static readonly Action<int, TouchLocationState, Vector2, bool> addTouch = typeof(TouchPanel)
-            .GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) })
-            .CreateDelegate<Action<int, TouchLocationState, Vector2, bool>>();
-
         private readonly GameHost host;
-        private int touchId = 100;
+        private readonly Finger finger;
 
         public Player(GameHost host)
         {
             this.host = host;
+            finger = new Finger(host);
         }
 
         public static InGame Game
@@ -48,10 +42,7 @@ namespace Alone.Tests
 
         public void Frames(int count)
         {
-            for (int i = 0; i < count; i++)
-            {
-                host.OnGameThread(() => { });
-            }
+            finger.Frames(count);
         }
 
         /// <summary>
@@ -113,24 +104,7 @@ namespace Alone.Tests
         /// </summary>
         public void Hold(string buttonName, Func<bool> until, double seconds)
         {
-            Vector2 centre = host.OnGameThread(() =>
-            {
-                TouchButton button = FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName);
-                UILayout layout = button.ContentLayout;
-                return (layout.Offset + new Vector2(layout.Width / 2, layout.Height / 2)) * PixGame.ScreenScale;
-            });
-            int id = ++touchId;
-            host.OnGameThread(() => addTouch(id, TouchLocationState.Pressed, centre, false));
-            Frames(3);
-            try
-            {
-                host.WaitUntil(until, seconds);
-            }
-            finally
-            {
-                host.OnGameThread(() => addTouch(id, TouchLocationState.Released, centre, false));
-                Frames(3);
-            }
+            finger.Hold(buttonName, until, seconds);
         }
 
         /// <summary>
@@ -146,7 +120,7 @@ namespace Alone.Tests
         /// </summary>
         public string ButtonText(string buttonName)
         {
-            return host.OnGameThread(() => (FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName) as TextTouchButton)?.Text);
+            return host.OnGameThread(() => (Finger.FindButton(PixGame.Instance.UserInterface.RootUIElement, buttonName) as TextTouchButton)?.Text);
         }
 
         /// <summary>
@@ -155,32 +129,12 @@ namespace Alone.Tests
         /// </summary>
         public string Prompt(string buttonName)
         {
-            return host.OnGameThread(() => Texts(FindButton(Game.ActionContextDisplay, buttonName)).LastOrDefault());
+            return host.OnGameThread(() => Texts(Finger.FindButton(Game.ActionContextDisplay, buttonName)).LastOrDefault());
         }
 
         private static IEnumerable<string> Texts(UIElement element)
         {
-            return (element is TextBlock block ? new[] { block.Text } : Enumerable.Empty<string>()).Concat(Children(element).SelectMany(Texts));
-        }
-
-        private static IEnumerable<UIElement> Children(UIElement element)
-        {
-            return element is ListUIElement list ? list.Children : element is UIElementWrapper wrapper && wrapper.Child != null ? new[] { wrapper.Child } : Enumerable.Empty<UIElement>();
-        }
-
-        private static TouchButton FindButton(UIElement element, string name)
-        {
-            if (element == null || !element.Visible)
-            {
-                return null;
-            }
-
-            if (element is TouchButton button && button.Name == name)
-            {
-                return button;
-            }
-
-            return Children(element).Select(child => FindButton(child, name)).LastOrDefault(found => found != null);
+            return (element is TextBlock block ? new[] { block.Text } : Enumerable.Empty<string>()).Concat(Finger.Children(element).SelectMany(Texts));
         }
     }
 }

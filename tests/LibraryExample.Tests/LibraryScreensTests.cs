@@ -1,5 +1,6 @@
 using System.Linq;
 using AdventureLib;
+using Alone.Tests;
 using Microsoft.Xna.Framework;
 using PixelEngine;
 using Xunit;
@@ -13,10 +14,10 @@ namespace LibraryExample.Tests
     [Collection("Game")]
     public class LibraryScreensTests
     {
-        private readonly Alone.Tests.GameHost host;
+        private readonly GameHost host;
         private readonly Finger finger;
 
-        public LibraryScreensTests(Alone.Tests.GameHost host)
+        public LibraryScreensTests(GameHost host)
         {
             this.host = host;
             finger = new Finger(host);
@@ -41,10 +42,7 @@ namespace LibraryExample.Tests
                 ((ExampleGame)PixGame.Instance).Open(screen);
             });
             // Its first frames lay out the screen.
-            for (int frame = 0; frame < 3; frame++)
-            {
-                host.OnGameThread(() => { });
-            }
+            finger.Frames(3);
         }
 
         private void ForgetSaves()
