@@ -25,6 +25,11 @@ namespace LibraryExample
         {
             SetLifeHandler(new ArcadeLifeHandler() { HorizontalAlignment = EHorizontalAlignment.Center });
             arcadeButtonDock.Children.Add(new ScalableTouchButton("ArcadeButton1", "ArrowUp") { HorizontalAlignment = EHorizontalAlignment.Left, VerticalAlignment = EVerticalAlignment.Bottom });
+
+            // What Help shows on the attract screen.
+            helpDisplay = new HelpDisplay();
+            helpDisplay.AddHelpToolText("Shoots the falling meteor", "ArrowUp");
+            helpDisplay.AddHelpText("Three landed meteors end the game.");
         }
 
         public override void StartGame()

@@ -326,15 +326,15 @@ namespace AdventureLib
 
 		public virtual void Quit()
 		{
-			// When confirming, the game is paused until the player answers; "No" resumes and
-			// closes the dialog, and "Yes" resumes before stopping.
+			// When confirming, the game is paused until the player answers; either answer resumes
+			// and closes the dialog, and "Yes" then stops.
 			if (ConfirmOnExit)
 			{
 				PixGame.Instance.PauseGame();
 				ShowPopup(ConfirmExitText, new DialogInput[]
 				{
 					new DialogInput(){Text = "No", ButtonName = "ContinueOrBack", Action = PixGame.Instance.ResumeGame, CloseOnInput = true },
-					new DialogInput(){Text = "Yes, Quit", ButtonName = "PurchaseGame", Action = ConfirmQuit },
+					new DialogInput(){Text = "Yes, Quit", ButtonName = "PurchaseGame", Action = ConfirmQuit, CloseOnInput = true },
 				});
 			}
 			else

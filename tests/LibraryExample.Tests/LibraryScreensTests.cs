@@ -64,6 +64,19 @@ namespace LibraryExample.Tests
             var arcade = host.OnGameThread(() => (MeteorsGame)PixGame.Instance.CurrentGameState);
             Assert.Same(arcade, host.OnGameThread(() => Room.Cabinet.GameState));
 
+            finger.Tap("Help");
+            Assert.Equal(1, host.OnGameThread(() => arcade.PopupCount));
+            finger.Tap("Continue");
+            Assert.Equal(0, host.OnGameThread(() => arcade.PopupCount));
+
+            // A round quit on the way returns to Insert Coin with no question left up.
+            finger.Tap("Play Game");
+            host.WaitUntil(() => arcade.PlayingGame, 5);
+            finger.Tap("ArcadeQuit");
+            finger.Tap("Yes, Quit");
+            host.WaitUntil(() => Finger.FindButton(PixGame.Instance.UserInterface.RootUIElement, "Play Game") != null, 5);
+            Assert.Equal(0, host.OnGameThread(() => arcade.PopupCount));
+
             finger.Tap("Play Game");
             host.WaitUntil(() => arcade.PlayingGame, 5);
             finger.Tap("ArcadeButton1");
