@@ -142,6 +142,12 @@ namespace PixelEngine
       }
     }
 
+    public override bool HandleTouch(PixTouch touch)
+    {
+      // A tappable image takes the touches on it, so they don't reach what lies beneath.
+      return ClickAction != null && ContentLayout.ContainsPoint(touch.Position) || base.HandleTouch(touch);
+    }
+
     public override bool HandleGesture(PixGesture gesture)
     {
       if (ClickAction != null && gesture.GestureType == EPixGestureType.Tap && ContentLayout.ContainsPoint(gesture.Position))

@@ -106,7 +106,7 @@ namespace PixelEngine {
 			imageDock.Children.Add(highlightWrapper);
 			highlightWrapper.Child = highlightImage;
 
-			imageDock.Children.Add(new TileSelectionArea(this));
+			imageDock.Children.Add(new TileSelectionArea(this) { HorizontalAlignment = EHorizontalAlignment.Stretch, VerticalAlignment = EVerticalAlignment.Stretch });
 
 			maximizedDock.Children.Add(new TextTouchButton("MenuBack", "Close") {
 				HorizontalAlignment = EHorizontalAlignment.Right,

@@ -105,7 +105,15 @@ namespace LibraryExample.Tests
             ForgetSaves();
             Start("editor");
             var editor = host.OnGameThread(() => (ExampleLevelEditor)PixGame.Instance.CurrentGameState);
-            byte tile = host.OnGameThread(() => editor.DrawTile);
+            const byte tile = 3;
+
+            // The small tile opens the sheet; a tap on its third tile picks it, a second closes it.
+            finger.TapAt(host.OnGameThread(() => editor.TileSelector.ContentLayout.Offset + new Vector2(editor.TileSelector.ContentLayout.Width, editor.TileSelector.ContentLayout.Height) / 2));
+            Vector2 third = host.OnGameThread(() => Finger.Children(editor.TileSelector.Child).First().ContentLayout.Offset + new Vector2(2.5f, 0.5f) * editor.TileSelector.TileSize * editor.TileSelector.Scale);
+            finger.TapAt(third);
+            Assert.Equal(tile, host.OnGameThread(() => editor.DrawTile));
+            finger.TapAt(third);
+            Assert.True(host.OnGameThread(() => editor.TileSelector.IsMinimized));
             Vector2 middle = host.OnGameThread(() => new Vector2(10.5f, 6.5f) * editor.TileContext.TileSize * editor.TileContext.Scale);
 
             finger.TapAt(middle);
