@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AdventureLib;
 using PixelEngine;
 
@@ -15,6 +16,7 @@ namespace LibraryExample
         public const int Lamps = 2;
 
         private TextTouchButton itemsButton;
+        private HorizontalStack upDownArrows;
 
         public CabinetMeteors Cabinet { get; private set; }
 
@@ -25,6 +27,37 @@ namespace LibraryExample
 
             // The decorating mode's way to storage on the touch screen.
             upperRightStack.Children.Add(itemsButton = new TextTouchButton("ShowItemBrowser", "Items") { HorizontalAlignment = EHorizontalAlignment.Right });
+            // A tap opens the decorating mode from the room, and another leaves it.
+            upperRightStack.Children.Add(new TextTouchButton("Decorate") { HorizontalAlignment = EHorizontalAlignment.Right });
+
+            // The cursor and the placer also move up and down, on arrows in the bar with Left and
+            // Right.
+            inputButtonDock.Children.Add(upDownArrows = new HorizontalStack()
+            {
+                HorizontalAlignment = EHorizontalAlignment.Center,
+                VerticalAlignment = EVerticalAlignment.Stretch,
+                Visible = false,
+                Children = new List<UIElement>() { Arrow("Up"), Arrow("Down") }
+            });
+        }
+
+        /// <summary>
+        /// An arrow as the room's Left and Right are, named for its direction.
+        /// </summary>
+        private static ArrowTouchButton Arrow(string direction)
+        {
+            return new ArrowTouchButton(direction)
+            {
+                Child = new ImageElement()
+                {
+                    Image = PixGame.Instance.GetImage("Arrow" + direction),
+                    Scale = ScalableUI.Scale,
+                    HorizontalAlignment = EHorizontalAlignment.Center,
+                    VerticalAlignment = EVerticalAlignment.Center,
+                    HorizontalPadding = ScalableUI.Scale * 5f,
+                },
+                VerticalAlignment = EVerticalAlignment.Stretch,
+            };
         }
 
         public override void Start()
@@ -58,9 +91,16 @@ namespace LibraryExample
         public override void Update(float secondsElapsed)
         {
             base.Update(secondsElapsed);
-            if (itemsButton.Visible != ItemCursorIsVisible)
+            if (PixGame.InputManager.WasClicked("Decorate"))
+            {
+                ToggleEditMode();
+            }
+
+            bool editing = ItemCursorIsVisible || ItemPlacer.ActivePlacer != null;
+            if (itemsButton.Visible != ItemCursorIsVisible || upDownArrows.Visible != editing)
             {
                 itemsButton.Visible = ItemCursorIsVisible;
+                upDownArrows.Visible = editing;
                 UserInterface.NeedLayoutUpdate = true;
             }
         }

@@ -892,7 +892,7 @@ namespace AdventureLib
 
         /// <summary>
         /// Toggles in order: a visible cursor is hidden, else an active placer is removed, else
-        /// edit mode starts. The first two unfreeze the player.
+        /// edit mode starts. The first two unfreeze the player and give the camera back to her.
         /// </summary>
         public void ToggleEditMode()
         {
@@ -901,12 +901,14 @@ namespace AdventureLib
             {
                 Instance.HideItemCursor();
                 Instance.Player.Unfreeze();
+                Instance.CameraFocusEntity = Instance.Player;
             }
             else if (ItemPlacer.ActivePlacer != null)
             {
                 Instance.Scene.RemoveObject(ItemPlacer.ActivePlacer);
                 ItemPlacer.ActivePlacer = null;
                 Instance.Player.Unfreeze();
+                Instance.CameraFocusEntity = Instance.Player;
             }
             else
             {

@@ -142,7 +142,7 @@ namespace LibraryExample.Tests
         }
 
         [Fact]
-        public void AnObjectPlacedWithTheItemCursorIsInTheRoomAfterARestart()
+        public void AnObjectPlacedAndMovedWithTheItemCursorIsInTheRoomAfterARestart()
         {
             ForgetSaves();
             Start("decorate");
@@ -152,13 +152,32 @@ namespace LibraryExample.Tests
             finger.Tap("Lamp x" + ExampleRoom.Lamps);
             Assert.NotNull(host.OnGameThread(() => ItemPlacer.ActivePlacer));
             finger.Tap("Item");
-            float x = host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single().X);
+            Lamp lamp = host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single());
+            float placedX = host.OnGameThread(() => lamp.X);
             Assert.Equal(ExampleRoom.Lamps - 1, host.OnGameThread(() => ItemInventory.Instance.GetAvailable("Lamp")));
+
+            // The cursor goes down onto the lamp, picks it up, carries it right and puts it down.
+            finger.Hold("Down", () => Room.CameraFocusEntity.BoundingBox.Intersects(lamp.BoundingBox), 5);
+            finger.Tap("Item");
+            Assert.Same(ItemPlacer.ActivePlacer, host.OnGameThread(() => Room.CameraFocusEntity));
+            Assert.Empty(host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>()));
+            finger.Hold("Right", () => lamp.X > placedX + PixGame.PixelScale * 20, 5);
+            finger.Tap("Item");
+            float x = host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single().X);
+            Assert.True(x > placedX + PixGame.PixelScale * 20);
+
+            // The toggle leaves the mode: the arrows go, and the girl walks again.
+            finger.Tap("Decorate");
+            Assert.Null(host.OnGameThread(() => Finger.FindButton(PixGame.Instance.UserInterface.RootUIElement, "Up")));
+            float girlX = host.OnGameThread(() => Room.Player.X);
+            finger.Hold("Right", () => Room.Player.X > girlX, 2);
 
             host.OnGameThread(() => PixGame.Instance.Exiting());
             Start(null);
             Assert.Equal(x, host.OnGameThread(() => Room.CurrentRoom.GetRoomObjects().OfType<Lamp>().Single().X));
             Assert.Equal(ExampleRoom.Lamps - 1, host.OnGameThread(() => ItemInventory.Instance.GetAvailable("Lamp")));
+            finger.Tap("Decorate");
+            Assert.True(host.OnGameThread(() => Room.ItemCursorIsVisible));
         }
     }
 }
