@@ -94,7 +94,7 @@ namespace Alone
                 }
                 return false;
             }
-            else if (entity is AlonePlayer && haveDetergent && Item is Pyjamas)
+            else if (Open && entity is AlonePlayer && haveDetergent && Item is Pyjamas)
             {
                 CloseContainer(entity);
                 Animation.PlaySequence("Washing");

@@ -104,7 +104,7 @@ namespace Alone
                         {
                             float dx = o.MidX - MidX;
 
-                            if (dx < PixGame.PixelScale * 40 || Room == o.Room)
+                            if (Math.Abs(dx) < PixGame.PixelScale * 40 || Room == o.Room)
                             {
                                 right = dx > 0;
                                 break;

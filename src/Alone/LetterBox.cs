@@ -16,13 +16,10 @@ namespace Alone
         bool haveBottom;
         Rectangle bottomRectangle;
 
-        /// <summary>
-        /// The have flags are only ever set and never cleared, so a bar from an earlier call keeps
-        /// drawing if a later area no longer needs it.
-        /// </summary>
         public void SetVisibleArea(Rectangle visibleArea)
         {
             this.visibleArea = visibleArea;
+            haveLeft = haveRight = haveTop = haveBottom = false;
             // Each side gets a black bar only when the visible area lies inside the screen on that
             // edge. A zero-size bar is still drawn when the area touches the edge.
             if (visibleArea.X >= 0)

@@ -109,10 +109,13 @@ namespace Alone
         public override void RemovedFromGame()
         {
             base.RemovedFromGame();
-            //Stop sound (without resetting it to beginning)
+            //Stop sound (a channel's only pauses, without resetting it to beginning)
             if (tvSound != null)
             {
-                tvSound.Pause();
+                if (Broken)
+                    tvSound.Stop();
+                else
+                    tvSound.Pause();
                 tvSound = null;
             }
         }

@@ -186,6 +186,7 @@ namespace PixelEngine
             // Removal happens after the loop because changing a List during foreach throws. The
             // processed tiles are exactly the first updatedTiles entries.
             dirtyImages.RemoveRange(0, updatedTiles);
+            toDelete.Clear();
         }
 
         /// <summary>

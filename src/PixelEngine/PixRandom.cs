@@ -98,9 +98,7 @@ namespace PixelEngine
         {
             float vectorLength = minLength + (Next() * (maxLengh - minLength));
 
-            // The components come from the shared PixGame.Random rather than this instance, so
-            // seeding this instance does not make the direction repeatable.
-            Vector3 vec = new Vector3(-0.5f) + new Vector3(PixGame.Random.Next(), PixGame.Random.Next(), PixGame.Random.Next());
+            Vector3 vec = new Vector3(-0.5f) + new Vector3(Next(), Next(), Next());
             // Direction from a cube is not uniform over the sphere. An all-zero offset cannot be
             // normalized.
             vec.Normalize();
@@ -141,8 +139,7 @@ namespace PixelEngine
             if (numPassedFilter == 0)
                 return null;
 
-            // Uses the shared PixGame.Random, not this instance.
-            int random = PixGame.Random.Next(numPassedFilter);
+            int random = Next(numPassedFilter);
             foreach (T element in list)
             {
                 if (filter(element))

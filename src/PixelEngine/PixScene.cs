@@ -197,8 +197,7 @@ public class PixScene
     /// <summary>
     /// Skips any entity for which filterCheck returns true. maxDistance shrinks to the best
     /// distance found so far, and the comparison is strict: a tie keeps the earlier entity, and
-    /// nothing at exactly maxDistance or beyond is returned. An entity in its own group can match
-    /// itself.
+    /// nothing at exactly maxDistance or beyond is returned. The entity itself is never returned.
     /// </summary>
     public Pix2DCollidableObject FindClosest(Pix2DCollidableObject entity, string collisionGroup, float maxDistance, Func<Pix2DCollidableObject, bool> filterCheck)
     {
@@ -206,7 +205,7 @@ public class PixScene
         Pix2DCollidableObject closestEntity = null;
         foreach (Pix2DCollidableObject e in entities)
         {
-            if (filterCheck == null || !filterCheck(e))
+            if (e != entity && (filterCheck == null || !filterCheck(e)))
             {
                 float dist = entity.GetDistance(e);
                 if (dist < maxDistance)

@@ -17,7 +17,7 @@ public class PixScene3D : PixScene
         foreach (PhysicsEntity e in entities)
         {
             float dist = entity.GetDistance(e);
-            if (dist < maxDistance)
+            if (e != entity && dist < maxDistance)
             {
                 maxDistance = dist;
                 closestEntity = e;
