@@ -34,7 +34,7 @@ namespace PixelEngine
                         height = childHeight;
 
                     width += childWidth;
-                    if (i < children.Count - 1)
+                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                         width += ChildSpacing;
                 }
             }
@@ -54,7 +54,7 @@ namespace PixelEngine
                     float childWidth, childHeight;
                     child.GetSize(out childWidth, out childHeight);
                     allChildrenWidth += childWidth;
-                    if (i < children.Count - 1)
+                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                         allChildrenWidth += ChildSpacing;
                     if (ChildrenEqualSize || child.Greedy || child.HorizontalAlignment == EHorizontalAlignment.Stretch)
                         numExpand++;
@@ -71,11 +71,11 @@ namespace PixelEngine
                 UIElement child = children[i];
                 if (child.Visible)
                 {
-                    // Every visible child gets an equal share of the full width, ignoring its
-                    // measured size.
+                    // Every visible child gets an equal share of the width left after the spacing,
+                    // ignoring its measured size.
                     if (ChildrenEqualSize)
                     {
-                        float elementWidth = this.ContentLayout.Width / numExpand;
+                        float elementWidth = (this.ContentLayout.Width - (numExpand - 1) * ChildSpacing) / numExpand;
                         child.SetLayout(new UILayout(new Vector2(this.ContentLayout.Offset.X + width, this.ContentLayout.Offset.Y),
                                             elementWidth, this.ContentLayout.Height, this.ContentLayout.Alpha * base.alpha), this);
                         width += elementWidth;
@@ -98,7 +98,7 @@ namespace PixelEngine
                         }
                     }
                     // Unlike VerticalStack, spacing is added in equal-size mode too.
-                    if (i < children.Count - 1)
+                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                         width += ChildSpacing;
                 }
             }

@@ -82,7 +82,7 @@ namespace PixelEngine
           }
           else
           {
-            valueText = new TextBlock(valueTouchButton.Text);
+            valueText = new TextBlock(valueTouchButton.Text) { HorizontalAlignment = EHorizontalAlignment.Center, VerticalAlignment = EVerticalAlignment.Center, TextColor = ValueColor };
             valueWrapper.Child = valueText;
           }
 
@@ -151,7 +151,7 @@ namespace PixelEngine
           if (IntAlign)
             value -= 1;
           else
-            Value -= ClickIncrement;
+            value -= ClickIncrement;
         }
 
         pressedSeconds += PixGame.Instance.SecondsElapsed;
@@ -221,6 +221,7 @@ namespace PixelEngine
         {
           // Text that does not parse leaves the value unchanged.
           Value = PixUtil.Clamp(float.Parse(text), MinValue, MaxValue);
+          dirty = true;
         }
         catch { }
       }, null);

@@ -105,7 +105,7 @@ namespace PixelEngine
             CornerTexelHeight = cornerTexelHeight;
             if (image != null)
             {
-                UpdateImage();
+                UpdateImage(cornerTexelWidth, cornerTexelHeight);
             }
             Color = PixColor.White;
         }

@@ -133,12 +133,12 @@ namespace PixelEngine
 
             if (image.BitMask != null)
             {
-                // The old bitMask is kept if the new image has none. That case falls to the else
-                // branch, and the stale mask would still be used by GetMask and GetPixel.
                 this.bitMask = image.BitMask;
             }
             else
             {
+                // The old image's bit mask is dropped, so GetMask and GetPixel read this image.
+                this.bitMask = null;
                 // Caches the pixels so the alpha fallback has data. This reads back from the GPU
                 // once.
                 image.CacheData();

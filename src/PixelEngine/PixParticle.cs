@@ -53,7 +53,8 @@ namespace PixelEngine
             if (Type.Duration > 0)
                 Alpha = Math.Max(1 - (Elapsed / Duration), 0);
 
-            if (Type.Frames != null)
+            // A particle that never expires keeps its first frame.
+            if (Type.Frames != null && Duration > 0)
             {
                 // Maps elapsed time onto the frames: with 4 frames, half the duration gives frame
                 // 2.

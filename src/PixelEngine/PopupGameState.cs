@@ -100,8 +100,8 @@ namespace PixelEngine
                     secondaryElementWrapper = new UIElementWrapper()
                     { HorizontalAlignment = EHorizontalAlignment.Stretch, VerticalAlignment = EVerticalAlignment.Stretch };
                     secondaryDock.Children.Add(secondaryElementWrapper);
-                    secondaryElementWrapper.Child = value;
                 }
+                secondaryElementWrapper.Child = value;
 
                 UserInterface.NeedLayoutUpdate = true;
             }

@@ -49,7 +49,7 @@ namespace PixelEngine
                 if (value == null)
                     CalculateTextSize();
                 else
-                    Font.MeasureString(SizeToText, out textWidth, out textHeight);
+                    Font.MeasureString(new StringBuilder(SizeToText), FontScale, out textWidth, out textHeight);
             }
         }
 

@@ -25,7 +25,8 @@ namespace PixelEngine
         // selectedIndex must already be a valid child index.
         children[selectedIndex].HandleInput(inputManager);
 
-        if (inputManager.WasClicked("MenuNext"))
+        // With no visible child the selection stays where it is.
+        if (inputManager.WasClicked("MenuNext") && children.Exists(c => c.Visible))
         {
           // Steps past hidden children, wrapping at either end, until a visible one is selected.
           do
@@ -34,7 +35,7 @@ namespace PixelEngine
           } while (!Children[selectedIndex].Visible);
         }
 
-        if (inputManager.WasClicked("MenuPrevious"))
+        if (inputManager.WasClicked("MenuPrevious") && children.Exists(c => c.Visible))
         {
           do
           {
@@ -86,8 +87,10 @@ namespace PixelEngine
     public override void HandleMouseLeftButtonPressed(MouseClickEventArgs e)
     {
       UIElement hitElement = FindChildContainingPoint(e.Position);
-      // Assigns the field directly, so a tap does not raise SelectionChanged.
-      selectedIndex = Children.IndexOf(hitElement);
+      // Assigns the field directly, so a tap does not raise SelectionChanged. A tap beside every
+      // child keeps the selection.
+      if (hitElement != null)
+        selectedIndex = Children.IndexOf(hitElement);
       e.Handled = true;
 
       base.HandleMouseLeftButtonPressed(e);

@@ -37,8 +37,8 @@ namespace PixelEngine
                         width = childWidth;
 
                     height += childHeight;
-                    // Spacing is added after every visible child except the one at the last index.
-                    if (i < children.Count - 1)
+                    // Spacing is added after every visible child except the last visible one.
+                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                         height += ChildSpacing;
                 }
             }
@@ -62,7 +62,7 @@ namespace PixelEngine
                     float childWidth, childHeight;
                     child.GetSize(out childWidth, out childHeight);
                     allChildrenHeight += childHeight;
-                    if (i < children.Count - 1)
+                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                         allChildrenHeight += ChildSpacing;
                     if (ChildrenEqualSize || child.Greedy || child.VerticalAlignment == EVerticalAlignment.Stretch)
                         numExpand++;
@@ -105,7 +105,7 @@ namespace PixelEngine
                                                 this.ContentLayout.Width, childHeight, this.ContentLayout.Alpha * base.alpha), this);
                             height += childHeight;
                         }
-                        if (i < children.Count - 1)
+                        if (children.FindIndex(i + 1, c => c.Visible) >= 0)
                             height += ChildSpacing;
                     }
                 }

@@ -119,6 +119,23 @@ namespace Alone.Tests
         }
 
         [Fact]
+        public void AMaskGivenAnImageWithoutABitMaskReadsThatImagesPixels()
+        {
+            host.OnGameThread(() =>
+            {
+                var white = Enumerable.Repeat(PixColor.White, 4).ToArray();
+                PixImage bitMasked = PixImage.FromColorData(white, 2, 2, true);
+                bitMasked.BitMask = new System.Collections.BitArray(4);
+                var mask = new PixMask(bitMasked);
+                Assert.False(mask.GetMask(0, 0));
+
+                mask.SetImage(PixImage.FromColorData(white, 2, 2, true));
+                Assert.True(mask.GetMask(0, 0));
+                Assert.Equal(PixColor.White, mask.GetPixel(1, 1));
+            });
+        }
+
+        [Fact]
         public void ClosestCollisionPrefersPriorityThenNearness()
         {
             host.OnGameThread(() =>
@@ -202,6 +219,22 @@ namespace Alone.Tests
                 Assert.Equal(SpriteEffects.FlipHorizontally, scene.Effects);
                 Assert.Equal(new Rectangle(8, 6, 8, 6), scene.Source);
                 Assert.Equal(new Vector2(16, 12), new Vector2(girl.Width, girl.Height));
+            });
+        }
+
+        [Fact]
+        public void AParticleWithNoDurationLivesOnAtItsFirstFrame()
+        {
+            host.OnGameThread(() =>
+            {
+                var particles = new PixParticleSystem(new PixImage { Width = 16, Height = 8 }, 8, 8, 4);
+                particles.AddParticleType("Spark", new PixParticleType { Frames = new[] { 0, 1 } });
+                PixParticle spark = particles.Emit("Spark", 0, 0, 0.5f);
+
+                particles.Update(0.5f);
+                particles.Update(0.5f);
+                Assert.Contains(spark, particles.ActiveParticles);
+                Assert.Equal(0, spark.CurrentFrame);
             });
         }
 

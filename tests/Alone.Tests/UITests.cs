@@ -56,9 +56,13 @@ namespace Alone.Tests
                 var column = new VerticalStack { ChildSpacing = 5, HorizontalAlignment = EHorizontalAlignment.Right, VerticalAlignment = EVerticalAlignment.Stretch };
                 column.Children.AddRange(new[] { top, filler, bottom });
 
+                var halves = new[] { new UIElement(), new UIElement() };
+                var even = new HorizontalStack { ChildSpacing = 10, ChildrenEqualSize = true, HorizontalAlignment = EHorizontalAlignment.Stretch };
+                even.Children.AddRange(halves);
+
                 // A dock gives each child the whole area; each then takes its own place in it.
                 var dock = new Dock();
-                dock.Children.AddRange(new UIElement[] { row, column });
+                dock.Children.AddRange(new UIElement[] { row, column, even });
                 new PixUI(0, 0, 300, 100) { RootUIElement = dock }.Update(0);
 
                 // 300 wide, 50 + 10 + 70 + 10 + 30 taken: the greedy child gets the other 130.
@@ -70,6 +74,66 @@ namespace Alone.Tests
                 Assert.Equal(new[] { 0f, 25f, 80f }, new[] { top, filler, bottom }.Select(e => e.Layout.Offset.Y));
                 Assert.Equal(new[] { 20f, 50f, 20f }, new[] { top, filler, bottom }.Select(e => e.Layout.Height));
                 Assert.Equal(new Vector2(260, 0), column.ContentLayout.Offset);
+
+                // Equal shares split what the spacing leaves: 300 - 10 in two.
+                Assert.Equal(new[] { 0f, 155f }, halves.Select(e => e.Layout.Offset.X));
+                Assert.Equal(new[] { 145f, 145f }, halves.Select(e => e.Layout.Width));
+            });
+        }
+
+        [Fact]
+        public void ATextBlockAndANinePatchKeepTheSizesTheyAreGiven()
+        {
+            host.OnGameThread(() =>
+            {
+                float width, height, textWidth, textHeight;
+                new TextBlock { FontScale = 2, SizeToText = "x0" }.GetSize(out width, out height);
+                new TextBlock("x0") { FontScale = 2 }.GetSize(out textWidth, out textHeight);
+                Assert.Equal(new Vector2(textWidth, textHeight), new Vector2(width, height));
+
+                var patch = new NinePatch(new PixImage { Width = 24, Height = 24 }, 4, 6, true);
+                Assert.Equal(new[] { 4, 6 }, new[] { patch.CornerTexelWidth, patch.CornerTexelHeight });
+            });
+        }
+
+        [Fact]
+        public void AValueEditorsLeftArrowWrapsFromTheMinimumToTheTopOfTheRange()
+        {
+            float value = host.OnGameThread(() =>
+            {
+                var editor = new LeftRightValueEditor("Volume") { WrapAround = true };
+                ((TouchButton)editor.Children[0]).SetPressed(true);
+                editor.Update(1 / 60f);
+                return editor.Value;
+            });
+
+            Assert.Equal(0.99, value, 3);
+        }
+
+        [Fact]
+        public void AMenuKeepsItsSelectionOnATapBesideItsItemsAndWhenNoItemIsVisible()
+        {
+            host.OnGameThread(() =>
+            {
+                var items = new[] { new UIElement { Width = 40, Height = 20 }, new UIElement { Width = 40, Height = 20 } };
+                var menu = new CountingMenu { ChildSpacing = 10 };
+                menu.Children.AddRange(items);
+                new PixUI(0, 0, 200, 100) { RootUIElement = menu }.Update(0);
+                menu.SelectIndex(1);
+
+                // Between the two items.
+                menu.HandleMouseLeftButtonPressed(new MouseClickEventArgs(new Vector2(20, 25)));
+                Assert.Equal(1, menu.SelectedIndex);
+
+                foreach (UIElement item in items)
+                    item.Visible = false;
+                foreach (string input in new[] { "MenuNext", "MenuPrevious" })
+                {
+                    PixGame.InputManager.AddPressed(input);
+                    PixGame.InputManager.Update(1 / 60f);
+                    menu.HandleInput(PixGame.InputManager);
+                }
+                Assert.Equal(1, menu.SelectedIndex);
             });
         }
 
@@ -139,6 +203,19 @@ namespace Alone.Tests
                 {
                     state.Stop();
                 }
+            });
+        }
+
+        [Fact]
+        public void APopupStateShowsTheSecondaryElementLastGiven()
+        {
+            host.OnGameThread(() =>
+            {
+                var state = new SecondaryPopupState { UserInterface = new PixUI(0, 0, 100, 100) };
+                var second = new UIElement();
+                state.Show(new UIElement());
+                state.Show(second);
+                Assert.Same(second, state.SecondaryElement);
             });
         }
 
@@ -231,6 +308,25 @@ namespace Alone.Tests
         private static Vector2 Centre(UIElement element)
         {
             return element.ContentLayout.Offset + new Vector2(element.ContentLayout.Width, element.ContentLayout.Height) / 2;
+        }
+
+        private class CountingMenu : UIMenu
+        {
+            private int changes;
+
+            // A menu that steps on forever fails the test instead of hanging it.
+            public override void SelectionChanged(int oldIndex, int newIndex, bool userInitiated)
+            {
+                Assert.True(++changes < 100, "The menu never stopped stepping.");
+            }
+        }
+
+        private class SecondaryPopupState : PopupGameState
+        {
+            public void Show(UIElement element)
+            {
+                SecondaryElement = element;
+            }
         }
 
         private static IEnumerable<T> FindAll<T>(UIElement element) where T : UIElement
