@@ -1024,7 +1024,8 @@ namespace AdventureLib
             }
             if (CameraFocusEntity != null && (CameraFocusEntity.Room != null || CenterCameraOnEntity))
             {
-                var zone = GetZone(CameraFocusEntity.Room.Zone);
+                // An entity outside every room is framed within the current room's zone.
+                var zone = GetZone(CameraFocusEntity.Room != null ? CameraFocusEntity.Room.Zone : CurrentRoom.Zone);
                 zone.GetZoneRectangle(out float zoneStartX, out float zoneStartY, out float zoneEndX, out float zoneEndY);
 
                 float goalCameraX, goalCameraY;
@@ -1180,8 +1181,10 @@ namespace AdventureLib
             // Sky gradient starts one screen height above the bottom of the room containing (0,0),
             // so percent runs 0 at that point and 1 at the room's bottom edge. With a screen
             // height of 480 and a room height of 144, skyStartY is -336 and y = 144 gives (144 +
-            // 336) / 480 = 1.
-            float skyStartY = -PixGame.Instance.ScreenHeight + GetContainingRoom(Instance.CurrentRoom.Zone, 0, 0).Height;
+            // 336) / 480 = 1. A zone with no room at (0,0) takes the bottom as 0, as GetGroundLevel
+            // does.
+            Room originRoom = GetContainingRoom(Instance.CurrentRoom.Zone, 0, 0);
+            float skyStartY = -PixGame.Instance.ScreenHeight + (originRoom != null ? originRoom.Height : 0);
             float percent =(y - skyStartY) / PixGame.Instance.ScreenHeight;
             return TimeOfDayColor.GetGradientColor(percent);
 

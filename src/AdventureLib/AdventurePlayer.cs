@@ -297,7 +297,7 @@ namespace AdventureLib
 			if (closeCollidingItem != null && closeCollidingItem.IsItemInteractable && Item != null && Item.IsInteractable && closeCollidingItem.CanItemInteract(Item))
 			{
 				// The nearby item can take the item-use target, with ties going to it.
-				if (closeCollidingItemInteractableEntity == null || Item.CollisionPriority >= closeCollidingItemInteractableEntity.CollisionPriority)
+				if (closeCollidingItemInteractableEntity == null || closeCollidingItem.CollisionPriority >= closeCollidingItemInteractableEntity.CollisionPriority)
 				{
 					closeCollidingItemInteractableEntity = closeCollidingItem;
 				}

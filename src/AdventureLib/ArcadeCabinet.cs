@@ -108,7 +108,7 @@ public class ArcadeCabinet : SimpleInteractObject
             AttractImage.Animation.RandomizeFrame();
 
             // Losing power clears the high score table back to zeros under "AAA".
-            if (!HasPower)
+            if (!HasPower && GameState is HiScoreGameState)
             {
                 var hiScoreState = GameState as HiScoreGameState;
                 for (int i = 0; i < hiScoreState.HiScores.Length; i++)
@@ -207,9 +207,9 @@ public class ArcadeCabinet : SimpleInteractObject
                         int middleScore = hsState.BronzeScore / 2;
                         int avgGoldSilverScore = (hsState.SilverScore + hsState.GoldScore) / 2;
 
-                        // The two random factors multiply, so results cluster near middleScore;
-                        // larger gold and silver scores make the random part negative.
-                        score = middleScore + (int)((middleScore - avgGoldSilverScore) * PixGame.Random.Next() * PixGame.Random.Next());
+                        // The two random factors multiply, so results cluster near middleScore and
+                        // reach up toward the gold and silver scores.
+                        score = middleScore + (int)((avgGoldSilverScore - middleScore) * PixGame.Random.Next() * PixGame.Random.Next());
 
                         if (hsState.HiScores[0].IsPlayerScore && hsState.HiScores[0].Score > score)
                         {

@@ -40,10 +40,10 @@ namespace AdventureLib
 
             if (OpenAction != null && !OpenAction(entity)) return false;
             // The sound comes from whichever door of the pair is louder, at that louder volume.
-            Door d = (Volume > OtherDoor.Volume) ? this : OtherDoor;
-            float volume = MathHelper.Max(Volume, OtherDoor.Volume);
-            // Transport reads the actor's members without a null check, so a non-MovingActor
-            // entity passed here throws.
+            // Without an OtherDoor this door is the louder one.
+            Door d = (OtherDoor == null || Volume > OtherDoor.Volume) ? this : OtherDoor;
+            float volume = MathHelper.Max(Volume, d.Volume);
+            // Only a MovingActor is transported; any other entity gets null and stays put.
             if (Transport(entity as MovingActor))
             {
                 if (entity is MovingActor)
@@ -64,7 +64,7 @@ namespace AdventureLib
 
         protected virtual bool Transport(MovingActor entity)
         {
-            if (OtherDoor != null)
+            if (OtherDoor != null && entity != null)
             {
                 entity.Room = OtherDoor.Room;
                 entity.X = OtherDoor.X + OtherDoor.DoorEntityXOffset;

@@ -148,6 +148,7 @@ namespace AdventureLib
                 {
                     // no route to get to this object... just say something
                     FoundTarget(TargetObject);
+                    return;
                 }
             }
 

@@ -8,8 +8,8 @@ namespace AdventureLib
     /// </summary>
     public class ItemContainer : InteractableEntity
     {
-        private float oldItemDepth;
-        private float oldItemCollisionPriority;
+        protected float oldItemDepth;
+        protected float oldItemCollisionPriority;
         private int maxItemWidth;
 
         public virtual bool Open { get; set; }
@@ -189,9 +189,12 @@ namespace AdventureLib
         {
             base.RemovedFromRoom();
             // Only an open container has its item in the room, so only then is it removed with it.
+            // Its own depth and priority come back, so the next PlaceItem saves them again.
             if (Open && Item != null)
             {
                 Room.RemoveObject(Item, true);
+                Item.Depth = oldItemDepth;
+                Item.CollisionPriority = oldItemCollisionPriority;
             }
         }
     }

@@ -47,9 +47,9 @@ namespace AdventureLib
                 DY = -PixGame.InputManager.GetAxis("MoveUpDown") * moveSpeed;
             }
 
-            // Doubling applies to whatever velocity is set, including one kept while a popup is
-            // open.
-            if (PixGame.InputManager.IsDown("MoveAccel"))
+            // Doubling applies only to the velocity just set from input, so a velocity kept while
+            // a popup is open does not grow frame by frame.
+            if (AdventureGameState.Instance.PopupCount == 0 && PixGame.InputManager.IsDown("MoveAccel"))
             {
                 DX *= 2;
                 DY *= 2;

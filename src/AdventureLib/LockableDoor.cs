@@ -74,7 +74,7 @@ namespace AdventureLib
             {
                 PixSaveState.SetBool(SaveStateName, false);
             }
-            PixGame.Instance.PlaySound("DoorUnlock", Volume);
+            PixGame.Instance.PlaySound(LockUnlockSound, Volume);
             return true;
         }
     }

@@ -136,7 +136,8 @@ namespace AdventureLib
             this.arriveAction = arriveAction;
             if (System.Math.Abs(MidX - x) < PixGame.PixelScale)
             {
-                // Already at the destination
+                // Already at the destination, which also ends any move still under way
+                moveToLocation = false;
                 if (arriveAction != null)
                 {
                     arriveAction.Invoke();

@@ -93,7 +93,11 @@ namespace AdventureLib
             Animation.PlaySequence(ClosedAnimationSequence);
             if (Item != null)
             {
+                // As when the container leaves the room, the item gets its own depth and priority
+                // back, so opening again saves them and not the placed ones.
                 Room.RemoveObject(Item);
+                Item.Depth = oldItemDepth;
+                Item.CollisionPriority = oldItemCollisionPriority;
             }
 
             PlaySound(OpenCloseSound);

@@ -80,11 +80,14 @@ namespace AdventureLib
 
         public SaveableRoom(string zone, Rectangle roomRectangle, string backdropName) : base(zone, roomRectangle, backdropName)
         {
+            IsSaveable = true;
+            WallColor = DefaultWallColor;
         }
 
         public SaveableRoom(string zone, int startX, int startY, string backdropName) : base(zone, startX, startY, backdropName)
         {
-
+            IsSaveable = true;
+            WallColor = DefaultWallColor;
         }
 
         public override void InitializeRoom(string zone, Rectangle roomRectangle)
@@ -246,11 +249,12 @@ namespace AdventureLib
                         }
                     }
 
-                    // Items landing on a door are dropped so they cannot block it.
+                    // Items landing on a door are dropped so they cannot block it; one already put
+                    // in a container has left the room.
                     foreach(Door door in Doors)
                     {
                         Rectangle intersect = Rectangle.Intersect(itemBounds, ItemPlacer.GetBounds(door));
-                        if (intersect.Width >= PixGame.PixelScale && intersect.Height >= PixGame.PixelScale)
+                        if (intersect.Width >= PixGame.PixelScale && intersect.Height >= PixGame.PixelScale && !(newObj is InventoryItem && (newObj as InventoryItem).Container != null))
                         {
                             this.RemoveObject(newObj);
                             fixedItems = true;

@@ -48,6 +48,7 @@ namespace Alone.Tests
             Assert.Same(steak, host.OnGameThread(() => Player.Girl.Item));
             Assert.Null(host.OnGameThread(() => fridge.Item));
             Assert.False(InRoom(steak, "Kitchen"));
+            var own = host.OnGameThread(() => (steak.Depth, steak.CollisionPriority));
 
             Screwdriver screwdriver = player.Find<Screwdriver>("AtticRight");
             player.StandAt(screwdriver);
@@ -67,6 +68,11 @@ namespace Alone.Tests
             Assert.False(host.OnGameThread(() => fridge.Open));
             Assert.False(InRoom(steak, "Kitchen"));
             Assert.Same(fridge, host.OnGameThread(() => steak.Container));
+
+            // Opened again, the steak comes out with its own depth and priority.
+            player.Tap("Interact");
+            player.Tap("Item");
+            Assert.Equal(own, host.OnGameThread(() => (steak.Depth, steak.CollisionPriority)));
         }
 
         [Fact]
@@ -134,6 +140,112 @@ namespace Alone.Tests
             }
         }
 
+        /// <summary>
+        /// Takes any held item used on it, and says so.
+        /// </summary>
+        private class Stand : InteractableEntity
+        {
+            public bool Used;
+
+            public Stand() : base("Steak")
+            {
+                CollisionPriority = 0.5f;
+            }
+
+            public override bool CanItemInteract(InventoryItem item) { return true; }
+
+            public override bool ItemInteract(InventoryItem item) { Used = true; return true; }
+        }
+
+        /// <summary>
+        /// An item lying on the floor that takes any held item used on it, and says so.
+        /// </summary>
+        private class Tray : InventoryItem
+        {
+            public bool Used;
+
+            public Tray() : base("Steak")
+            {
+                CollisionPriority = 0.6f;
+            }
+
+            public override bool CanItemInteract(InventoryItem item) { return true; }
+
+            public override bool ItemInteract(InventoryItem item) { Used = true; return true; }
+        }
+
+        [Fact]
+        public void HeldItemIsUsedOnTheNearbyThingOrItemOfHigherPriority()
+        {
+            player.NewGame();
+            player.StandAt(player.Find<Screwdriver>("AtticRight"));
+            player.Tap("Item");
+            var (stand, tray) = host.OnGameThread(() =>
+            {
+                Room room = Player.Girl.Room;
+                var near = (new Stand { MidX = Player.Girl.MidX }, new Tray { MidX = Player.Girl.MidX });
+                room.AddObject(near.Item1, room.FloorMid);
+                room.AddObject(near.Item2, room.FloorMid);
+                return near;
+            });
+            player.Frames(5);
+
+            // The held screwdriver's priority is below the stand's, the tray's above it.
+            player.Tap("Item");
+            Assert.True(host.OnGameThread(() => tray.Used));
+            Assert.False(host.OnGameThread(() => stand.Used));
+        }
+
+        [Fact]
+        public void CameraAndSkyWorkInAZoneWithNoRoomAtTheOrigin()
+        {
+            player.NewGame();
+            host.OnGameThread(() =>
+            {
+                InGame game = Player.Game;
+                Room house = game.CurrentRoom;
+                // An interior placed away from the house, in a zone of its own.
+                var interior = new Room("AdventureLibTestsInterior", 3 * Room.RoomWidth, 5 * Room.RoomHeight, "Bedroom");
+                game.AddZone(new Zone { Name = interior.Zone });
+                game.GetZone(interior.Zone).AddRoom(interior);
+                // An entity above it, in no room, that the camera is centred on.
+                var marker = new Steak { MidX = interior.MidX, Y = interior.StartY - PixGame.PixelScale * 100 };
+                try
+                {
+                    game.SetRoom(interior);
+                    Assert.Equal(game.GetSkyColorPercent(1), game.GetSkyColor(0));
+
+                    game.CenterCameraOnEntity = true;
+                    game.CameraFocusEntity = marker;
+                    game.MoveCameraInstantly = true;
+                    game.UpdateCamera();
+                    Assert.Equal((marker.MidX - PixGame.Instance.ScreenWidth / 2, interior.StartY), (game.Scene.CameraX, game.Scene.CameraY));
+                }
+                finally
+                {
+                    game.CenterCameraOnEntity = false;
+                    game.CameraFocusEntity = Player.Girl;
+                    game.SetRoom(house);
+                }
+            });
+        }
+
+        [Fact]
+        public void ArcadeCabinetWithoutAHiScoreTableIsSwitchedOff()
+        {
+            player.NewGame();
+            ArcadeCabinet cabinet = host.OnGameThread(() =>
+            {
+                // The cabinet's game keeps no table of scores.
+                PixGame.Instance.AddGameState("ArcadeBadger", new PixGameState());
+                var added = new CabinetBadger { HasPower = false };
+                Player.Girl.Room.AddObject(added, PixGame.PixelScale * 40, Player.Girl.Room.FloorMid);
+                return added;
+            });
+            player.Frames(3);
+            Assert.Equal("Off", host.OnGameThread(() => cabinet.AttractImage.Animation.CurrentSequence.Name));
+        }
+
         [Theory]
         [InlineData("Bedroom", 60, "Kitty Bed")]
         [InlineData("Hallway", 100, "Mirror")]
@@ -157,6 +269,58 @@ namespace Alone.Tests
             host.WaitUntil(() => foundAt != null, 10);
             Assert.Same(target.Room, host.OnGameThread(() => Brother.Instance.Room));
             Assert.InRange(foundAt.Value, host.OnGameThread(() => target.FindXPosition) - PixGame.PixelScale * 5, host.OnGameThread(() => target.FindXPosition) + PixGame.PixelScale * 5);
+        }
+
+        [Fact]
+        public void FindObjectWithNoWayToTheTargetRunsTheFindActionAndLeavesBrotherStanding()
+        {
+            player.NewGame();
+            player.StandIn("Hallway", 10);
+            bool found = false;
+            host.OnGameThread(() =>
+            {
+                // His room opens only through its door, which he can't open yet.
+                RoomObject bed = ((BedroomBrother) Player.Game.GetRoom("BedroomBrother")).BrotherBed;
+                Brother brother = Brother.Instance;
+                brother.ClearBehaviors();
+                brother.Room = Player.Game.GetRoom("Hallway");
+                brother.MidX = brother.Room.StartX + PixGame.PixelScale * 100;
+                brother.Y = brother.Room.FloorMid - brother.Height;
+                ((FindObjectBehavior) brother.GetBehavior("FindObject")).StartFindObject(bed, () =>
+                {
+                    found = true;
+                    brother.PushBehavior(new ActorBehavior());
+                }, false);
+            });
+
+            host.WaitUntil(() => found, 10);
+            float foundX = host.OnGameThread(() => Brother.Instance.MidX);
+            player.Frames(5);
+            Assert.Equal((foundX, 0f), host.OnGameThread(() => (Brother.Instance.MidX, Brother.Instance.Acceleration)));
+        }
+
+        [Fact]
+        public void DoorsWithoutAPartnerOrForAnEntityThatDoesNotWalkStayPut()
+        {
+            player.NewGame();
+            player.StandIn("AtticRight", 60);
+            Screwdriver screwdriver = player.Find<Screwdriver>("AtticRight");
+            (Door single, Door linked) = host.OnGameThread(() =>
+            {
+                Room attic = Player.Game.GetRoom("AtticRight");
+                var door = new Door { X = Player.Girl.MidX };
+                var toIt = new Door { X = attic.StartX + PixGame.PixelScale * 100, OtherDoor = door };
+                attic.AddObject(door, attic.FloorBack);
+                attic.AddObject(toIt, attic.FloorBack);
+                return (door, toIt);
+            });
+
+            player.StandAt(single);
+            player.Tap("Interact");
+            Assert.Equal("AtticRight", host.OnGameThread(() => Player.Girl.Room.Name));
+
+            Assert.True(host.OnGameThread(() => linked.Interact(screwdriver)));
+            Assert.True(InRoom(screwdriver, "AtticRight"));
         }
 
         [Fact]

@@ -142,6 +142,23 @@ namespace LibraryExample.Tests
         }
 
         [Fact]
+        public void ARoomBuiltFromItsZoneAndPlaceSavesWhatIsInItAndReadsItBack()
+        {
+            ForgetSaves();
+            Start(null);
+            Assert.Equal(1, host.OnGameThread(() =>
+            {
+                var room = new SaveableRoom("Beside", 0, 0, "LivingRoom") { Name = "Beside" };
+                room.AddObject(new Lamp(), PixGame.PixelScale * 30, room.FloorMid);
+                room.SaveState();
+                var reread = new SaveableRoom("Beside", 0, 0, "LivingRoom") { Name = "Beside" };
+                reread.LoadState();
+                SaveableRoom.RoomSaveState.DeleteKey("Beside");
+                return reread.GetRoomObjects().OfType<Lamp>().Count();
+            }));
+        }
+
+        [Fact]
         public void AnObjectPlacedAndMovedWithTheItemCursorIsInTheRoomAfterARestart()
         {
             ForgetSaves();
