@@ -956,7 +956,7 @@ namespace PixelEngine
 					FadeMusicIn();
 				} else {
 					if (musicFadeOutSeconds == 0) {
-						StopBackgroundMusic();
+						StopBackgroundMusic(false);
 						FadeMusicIn();
 					} else {
 						// While a track is playing, a non-zero fade-out resets the timer. Update
@@ -978,9 +978,7 @@ namespace PixelEngine
 			MediaPlayer.Play(music[musicToPlay].Music);
 
 			if (musicFadeInSeconds == 0) {
-				// This sets the player volume to 1.0 and not musicVolume, so the volume stays at
-				// full until something calls UpdateBackgroundMusicVolume.
-				SetBackgroundMusicVolume(1.0f);
+				SetBackgroundMusicVolume(musicVolume);
 				musicFade = 1;
 			} else {
 				musicFade = 0;
@@ -1171,7 +1169,7 @@ namespace PixelEngine
 				StopBackgroundMusic(false);
 			}
 
-			if(BackgroundMusicIsPlaying && musicToPlay != null) {
+			if(!BackgroundMusicIsPlaying && musicToPlay != null) {
 				if (MediaPlayer.GameHasControl || musicOverrideEnabled)
 					FadeMusicIn();
 			}
@@ -1346,10 +1344,8 @@ namespace PixelEngine
 					musicSeconds += secondsElapsed;
 					if (musicSeconds > musicFadeOutSeconds) {
 						musicFadeOutSeconds = 0;
-						StopBackgroundMusic();
-						if (musicFadeInSeconds > 0) {
-							FadeMusicIn();
-						}
+						StopBackgroundMusic(false);
+						FadeMusicIn();
 					} else {
 						musicFade = 1 - (musicSeconds / musicFadeOutSeconds);
 						UpdateBackgroundMusicVolume();

@@ -101,9 +101,9 @@ namespace PixelEngine
             }
             else
             {
-                // The value passed in is the remaining seconds divided by 0.5, not divided by
-                // TransitionSeconds. For example, 0.25 s left gives 0.5.
-                return UpdateTransition(transitionSecondsSoFar / 0.5f);
+                // The value passed in is the remaining seconds divided by TransitionSeconds. For
+                // example, 0.25 s left of 0.5 gives 0.5.
+                return UpdateTransition(transitionSecondsSoFar / transitionSeconds);
             }
         }
 

@@ -655,6 +655,7 @@ namespace PixelEngine
 				{
 					// Swap in the new player
 					gamePadManager = new GamePadManager(player);
+					gamePadManager.RepeatDelay = repeatDelay;
 				}
 					
 					
@@ -945,15 +946,15 @@ namespace PixelEngine
 
 				// Velocity is resampled on every fourth report, or on release when fewer than four
 				// were taken, so a flick uses movement over several frames rather than one.
-				// Example: a touch that moved 40 px while 0.05 s accumulated since the last sample
-				// gets a velocity of 800 px per second.
+				// Example: a touch that moved 40 px while 0.05 s accumulated since the last sample,
+				// this frame included, gets a velocity of 800 px per second.
 				if (touchStatusValue.NumSamples % 4 == 0 ||
 					(pixTouch.TouchState == EPixTouchState.Released && touchStatusValue.NumSamples < 4))
 				{
 					if (pixTouch.Position != touchStatusValue.PositionOfLastVelocitySample)
 					{
 						touchStatusValue.Velocity = (pixTouch.Position - touchStatusValue.PositionOfLastVelocitySample)
-							/ touchStatusValue.SecondsSinceLastVelocitySample;
+							/ (touchStatusValue.SecondsSinceLastVelocitySample + touchStatusValue.LastSecondsElapsed);
 					}
 					else
 					{

@@ -221,8 +221,16 @@ namespace PixelEngine
 
 		public void RenameDirectory(string path, string newPath)
 		{
-			// Both paths are used as names on disk; they do not go through the map.
+			if (numericFileMap != null)
+			{
+				path = numericFileMap.PathToNumberString(path, false); // no new files
+				newPath = numericFileMap.PathToNumberString(newPath, true);
+			}
 			Directory.Move(Path.Combine(baseDataPath, path), Path.Combine(baseDataPath, newPath));
+			if (numericFileMap != null)
+			{
+				SaveNumericFileMap();
+			}
 		}
 
 		public string[] GetFileNames(string path)

@@ -256,13 +256,13 @@ namespace PixelEngine
 		
 		public void RemoveFirst()
 		{
-			if (this.currentCount == 0)
-			{
-				return;
-			}
-			
 			lock (this.lockObject)
 			{
+				if (this.currentCount == 0)
+				{
+					return;
+				}
+				
 				// The node is released before it is unlinked. This works because the pool keeps
 				// its Next, which is read below.
 				this.nodePool.ReleaseObject(this.first);
@@ -283,13 +283,13 @@ namespace PixelEngine
 		
 		public void RemoveLast()
 		{
-			if (this.currentCount == 0)
-			{
-				return;
-			}
-			
 			lock (this.lockObject)
 			{
+				if (this.currentCount == 0)
+				{
+					return;
+				}
+				
 				this.nodePool.ReleaseObject(this.last);
 				
 				if (this.last == this.first)
@@ -308,7 +308,10 @@ namespace PixelEngine
 		
 		public bool Contains(T value)
 		{
-			return this.FindByValue(value) != null;
+			lock (this.lockObject)
+			{
+				return this.FindByValue(value) != null;
+			}
 		}
 		
 		public void Clear()

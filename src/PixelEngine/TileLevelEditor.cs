@@ -273,16 +273,16 @@ namespace PixelEngine {
 		public void SetSelectionStart(int x, int y) {
 			haveSelection = true;
 
-			SelectionRectangle = new Rectangle(x, y, 0, 0);
+			SelectionRectangle = new Rectangle(x, y, 1, 1);
 		}
 
 		public void SetSelectionEnd(int x, int y) {
 			int x1 = Math.Min(SelectionRectangle.X, x);
 			int y1 = Math.Min(SelectionRectangle.Y, y);
-			// Right and Bottom are exclusive, so the selection grows to include the new point and
-			// never shrinks. Dragging back toward the start leaves it at its widest extent.
-			int x2 = Math.Max(SelectionRectangle.Right, x);
-			int y2 = Math.Max(SelectionRectangle.Bottom, y);
+			// Right and Bottom are exclusive, so the selection grows to include the new point's
+			// tile and never shrinks. Dragging back toward the start leaves it at its widest extent.
+			int x2 = Math.Max(SelectionRectangle.Right, x + 1);
+			int y2 = Math.Max(SelectionRectangle.Bottom, y + 1);
 
 			SelectionRectangle = new Rectangle(x1, y1, x2 - x1, y2 - y1);
 		}
@@ -391,7 +391,7 @@ namespace PixelEngine {
 		}
 
 		public void AnchorPaste(int startX, int startY, bool overwriteAll) {
-			if (CopyData == null) {
+			if (CopyData == null || CopyData.Layers.Count == 0) {
 				return;
 			}
 

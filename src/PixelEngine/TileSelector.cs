@@ -55,10 +55,10 @@ namespace PixelEngine {
 					minimizedTileImage.Scale = Math.Max(1, 32 / TileSize);
 					minimizedTileImage.Width = TileSize * minimizedTileImage.Scale;
 					minimizedTileImage.Height = TileSize * minimizedTileImage.Scale;
-					// The sheet is fitted by its column count against screen height, using integer
-					// division. With a 720 pixel screen, 16 pixel tiles and 16 columns, the scale
-					// is 2.
-					Scale = PixGame.Instance.ScreenHeight / (TileSize * NumTilesX);
+					// The sheet is fitted by its row count against screen height, using integer
+					// division. With a 720 pixel screen, 16 pixel tiles and 16 rows, the scale is 2.
+					// A sheet taller than the screen is shrunk to fit it.
+					Scale = Math.Min(Math.Max(1, PixGame.Instance.ScreenHeight / (TileSize * NumTilesY)), (float)PixGame.Instance.ScreenHeight / (TileSize * NumTilesY));
 				}
 				TileX = TileY = 0;
 			}

@@ -77,6 +77,7 @@ namespace PixelEngine
         private bool    useGamerServices;
         private bool    pausedByGuide;
         private bool    catchExceptions;
+        private bool    drawingImages;
         private float   frameRate = 1.0f / 60.0f;
         private bool    forceTrialMode;
         private VertexBuffer quadVertexBuffer;
@@ -279,7 +280,7 @@ namespace PixelEngine
             {
                 // Failures opening the browser are swallowed so a store or web link can never
                 // crash the game.
-                Browser.OpenAsync(url).RunSynchronously();
+                Browser.OpenAsync(url).Wait();
             } catch
             {
             }
@@ -469,6 +470,13 @@ namespace PixelEngine
                 {
                     caughtException = e;
                     exceptionText   = new StringBuilder(e.ToString());
+
+                    // A throw between Begin and End leaves the batch open, and the error screen
+                    // could not begin its own.
+                    if (drawingImages)
+                    {
+                        EndDrawImages();
+                    }
                 }
             }
             else
@@ -562,11 +570,13 @@ namespace PixelEngine
             {
                 spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, samplerState, DepthStencilState.None, scissorState, null, cameraTransform * spriteTransform);
             }
+            drawingImages = true;
         }
 
         public void BeginDrawImages(SpriteSortMode spriteSortMode, BlendState blendState, SamplerState samplerState, DepthStencilState depthStencilState)
         {
             spriteBatch.Begin(spriteSortMode, blendState, samplerState, depthStencilState, scissorState, null, cameraTransform * spriteTransform);
+            drawingImages = true;
         }
 
         public void DrawImage(PixImage image, float x, float y, float depth, PixColor color)
@@ -634,6 +644,7 @@ namespace PixelEngine
 
         public void EndDrawImages()
         {
+            drawingImages = false;
             spriteBatch.End();
         }
 

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using AdventureLib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
 using PixelEngine;
 using Xunit;
 
@@ -327,6 +330,120 @@ namespace Alone.Tests
             {
                 Source = srcRect;
                 Effects = spriteEffects;
+            }
+        }
+
+        [Fact]
+        public void MusicSwitchesTracksAtTheMusicVolumeAndStartsAgainWhenTheGameGetsThePlayerBack()
+        {
+            var game = PixGame.Instance;
+            float volume = host.OnGameThread(() => game.MusicVolume);
+            try
+            {
+                host.OnGameThread(() =>
+                {
+                    foreach (var name in new[] { "TestA", "TestB", "TestC" })
+                    {
+                        game.AddMusic(name, new PixMusic(name, Song.FromUri(name, new Uri(Path.Combine(AppContext.BaseDirectory, "Music", "Silence.ogg")))));
+                    }
+                    game.MusicVolume = 0.5f;
+                    game.PlayBackgroundMusic("TestA");
+                    Assert.Equal(0.5f, MediaPlayer.Volume);
+
+                    game.PlayBackgroundMusic("TestB");
+                    Assert.Equal("TestB", MediaPlayer.Queue.ActiveSong.Name);
+                    game.PlayBackgroundMusic("TestC", 0.1f, 0);
+                });
+                host.WaitUntil(() => game.BackgroundMusicIsPlaying && MediaPlayer.Queue.ActiveSong.Name == "TestC", 5);
+
+                // Stopped from outside the game, the track plays again once the game has the player.
+                host.OnGameThread(() =>
+                {
+                    MediaPlayer.Stop();
+                    game.RegainedControl();
+                    Assert.True(game.BackgroundMusicIsPlaying);
+                });
+            }
+            finally
+            {
+                host.OnGameThread(() =>
+                {
+                    game.StopBackgroundMusic();
+                    game.MusicVolume = volume;
+                });
+            }
+        }
+
+        [Fact]
+        public void AnOutgoingStateSeesItsTransitionRunFromOneToZeroWhateverItsLength()
+        {
+            var outgoing = new TransitionLog { TransitionSeconds = 1 };
+            host.OnGameThread(() =>
+            {
+                var game = PixGame.Instance;
+                PixGameState current = game.CurrentGameState;
+                game.SetGameState(outgoing, false, false);
+                game.SetGameState(new PixGameState { TransitionSeconds = 1 }, true, false);
+                game.SetGameState(current, false, false);
+            });
+            host.WaitUntil(() => outgoing.Stopped, 5);
+
+            Assert.NotEmpty(outgoing.Progress);
+            Assert.All(outgoing.Progress, progress => Assert.InRange(progress, 0f, 1f));
+        }
+
+        [Fact]
+        public void TwoThreadsTakingTheOnlyItemLeaveTheListEmpty()
+        {
+            var list = new LockableList();
+            foreach (Action remove in new Action[] { list.RemoveFirst, list.RemoveLast })
+            {
+                list.AddLast("Only");
+                var threads = new[] { new Thread(() => remove()), new Thread(() => remove()) };
+                lock (list.Lock)
+                {
+                    // Both have seen the item and wait for the lock.
+                    foreach (var thread in threads)
+                    {
+                        thread.Start();
+                    }
+                    while (threads.Any(thread => (thread.ThreadState & ThreadState.WaitSleepJoin) == 0))
+                    {
+                        Thread.Sleep(1);
+                    }
+                }
+                foreach (var thread in threads)
+                {
+                    thread.Join();
+                }
+
+                Assert.Equal(0, list.CurrentCount);
+                Assert.Null(list.First);
+            }
+        }
+
+        private class TransitionLog : PixGameState
+        {
+            public readonly List<float> Progress = new List<float>();
+            public bool Stopped;
+
+            public override bool UpdateTransition(float transitionPercent)
+            {
+                Progress.Add(transitionPercent);
+                return true;
+            }
+
+            public override void Stop()
+            {
+                Stopped = true;
+            }
+        }
+
+        private class LockableList : ThreadSafeList<string>
+        {
+            public object Lock
+            {
+                get { return lockObject; }
             }
         }
     }

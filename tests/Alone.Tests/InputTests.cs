@@ -157,18 +157,25 @@ namespace Alone.Tests
         [Fact]
         public void DraggingAwayAndLettingGoFlicks()
         {
+            float far = PixGesture.MaxStationaryDistance * 2, frame = 0;
             var gestures = TouchGestures((input, ui) =>
             {
-                float far = PixGesture.MaxStationaryDistance * 2;
+                frame = PixGame.Instance.SecondsElapsed;
                 Touch(input, ui, 1, 50, 50, EPixTouchState.Started);
                 Touch(input, ui, 1, 60, 50, EPixTouchState.Moved);
                 Touch(input, ui, 1, 50 + far, 50, EPixTouchState.Moved, EPixTouchState.Released);
+                Touch(input, ui, 2, 50, 50, EPixTouchState.Started);
+                Touch(input, ui, 2, 50 + far, 50, EPixTouchState.Released);
             });
 
-            Assert.Equal(new[] { EPixGestureType.Drag, EPixGestureType.Drag, EPixGestureType.Flick }, gestures.Select(g => g.GestureType));
+            Assert.Equal(new[] { EPixGestureType.Drag, EPixGestureType.Drag, EPixGestureType.Flick, EPixGestureType.Flick }, gestures.Select(g => g.GestureType));
             Assert.Equal(new Vector2(10, 0), gestures[0].Delta);
             Assert.Equal(new Vector2(50, 50), gestures[1].StartPosition);
-            Assert.True(gestures[2].Delta.X > 0 && gestures[2].Delta.Y == 0);
+
+            // The speed counts every frame since the touch started, the last one too.
+            Assert.Equal(far / (3 * frame), gestures[2].Delta.X, far / 100);
+            Assert.Equal(far / frame, gestures[3].Delta.X, far / 100);
+            Assert.Equal(0, gestures[2].Delta.Y);
         }
 
         [Fact]

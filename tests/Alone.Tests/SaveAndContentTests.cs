@@ -75,6 +75,27 @@ namespace Alone.Tests
         }
 
         [Fact]
+        public void AFolderRenamedAfterTheFileMapIsLoadedIsFoundByItsNewName()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "AloneStorage" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var storage = new SimpleStorageManager(folder);
+                storage.LoadNumericFileMap();
+                storage.CreateDirectory("Old");
+
+                storage.RenameDirectory("Old", "New");
+                Assert.True(storage.DirectoryExists("New"));
+                Assert.False(storage.DirectoryExists("Old"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void TheManifestLoadsIntoSpritesOfItsSheetsAnimationsAndFonts()
         {
             host.OnGameThread(() =>

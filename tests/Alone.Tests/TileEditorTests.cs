@@ -67,8 +67,10 @@ namespace Alone.Tests
                 top[1, 1] = 3;
                 top[5, 3] = 2;
 
-                editor.SetSelectionStart(1, 1);
-                editor.SetSelectionEnd(3, 3);
+                // A drag from one tile to another, here down and to the left, selects both and
+                // the tiles between.
+                editor.SetSelectionStart(2, 1);
+                editor.SetSelectionEnd(1, 2);
                 Assert.Equal(new Rectangle(1, 1, 2, 2), editor.SelectionRectangle);
                 editor.CopySelection();
                 Assert.Equal(2, ground[2, 1]);
@@ -93,6 +95,29 @@ namespace Alone.Tests
                 editor.SetSelectionRectangle(new Rectangle(5, 3, 4, 4));
                 editor.CopySelection();
                 Assert.Equal((1, 1, (byte)2), (editor.CopyData.Width, editor.CopyData.Height, editor.CopyData.Layers[1][0, 0]));
+
+                // One wholly off it copies nothing, and pasting that leaves the level as it is.
+                editor.SetSelectionRectangle(new Rectangle(7, 0, 2, 2));
+                editor.CopySelection();
+                editor.AnchorPaste(0, 0, true);
+                Assert.Equal(1, ground[1, 1]);
+            });
+        }
+
+        [Fact]
+        public void TheTileSheetIsFittedToTheScreenByItsRows()
+        {
+            host.OnGameThread(() =>
+            {
+                int screen = PixGame.Instance.ScreenHeight;
+                var selector = new TileSelector { TileSize = 16 };
+
+                // One column of four tiles, then one of twice the screen's height.
+                foreach (int rows in new[] { 4, screen / 8 })
+                {
+                    selector.TileSet = new TileSet(new PixImage { Width = 16, Height = 16 * rows }, 16);
+                    Assert.InRange(16 * rows * selector.Scale, screen / 2f, screen + 0.01f);
+                }
             });
         }
 
