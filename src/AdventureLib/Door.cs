@@ -42,7 +42,7 @@ namespace AdventureLib
             // The sound comes from whichever door of the pair is louder, at that louder volume.
             // Without an OtherDoor this door is the louder one.
             Door d = (OtherDoor == null || Volume > OtherDoor.Volume) ? this : OtherDoor;
-            float volume = MathHelper.Max(Volume, d.Volume);
+            float volume = d.Volume;
             // Only a MovingActor is transported; any other entity gets null and stays put.
             if (Transport(entity as MovingActor))
             {

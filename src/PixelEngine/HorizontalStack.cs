@@ -20,6 +20,7 @@ namespace PixelEngine
         {
             width = 0;
             height = 0;
+            int lastVisible = children.FindLastIndex(c => c.Visible);
 
             for (int i = 0; i < children.Count; i++)
             {
@@ -34,7 +35,7 @@ namespace PixelEngine
                         height = childHeight;
 
                     width += childWidth;
-                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                    if (i < lastVisible)
                         width += ChildSpacing;
                 }
             }
@@ -44,6 +45,7 @@ namespace PixelEngine
         {
             float allChildrenWidth = 0;
             int numExpand = 0;
+            int lastVisible = children.FindLastIndex(c => c.Visible);
 
             // calc widths
             for (int i = 0; i < children.Count; i++)
@@ -54,7 +56,7 @@ namespace PixelEngine
                     float childWidth, childHeight;
                     child.GetSize(out childWidth, out childHeight);
                     allChildrenWidth += childWidth;
-                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                    if (i < lastVisible)
                         allChildrenWidth += ChildSpacing;
                     if (ChildrenEqualSize || child.Greedy || child.HorizontalAlignment == EHorizontalAlignment.Stretch)
                         numExpand++;
@@ -98,7 +100,7 @@ namespace PixelEngine
                         }
                     }
                     // Unlike VerticalStack, spacing is added in equal-size mode too.
-                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                    if (i < lastVisible)
                         width += ChildSpacing;
                 }
             }

@@ -22,6 +22,7 @@ namespace PixelEngine
         {
             width = 0;
             height = 0;
+            int lastVisible = children.FindLastIndex(c => c.Visible);
 
             for (int i = 0; i < children.Count; i++)
             {
@@ -38,7 +39,7 @@ namespace PixelEngine
 
                     height += childHeight;
                     // Spacing is added after every visible child except the last visible one.
-                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                    if (i < lastVisible)
                         height += ChildSpacing;
                 }
             }
@@ -52,6 +53,7 @@ namespace PixelEngine
         {
             float allChildrenHeight = 0;
             int numExpand = 0;
+            int lastVisible = children.FindLastIndex(c => c.Visible);
 
             // calc heights
             for (int i=0; i<children.Count; i++)
@@ -62,7 +64,7 @@ namespace PixelEngine
                     float childWidth, childHeight;
                     child.GetSize(out childWidth, out childHeight);
                     allChildrenHeight += childHeight;
-                    if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                    if (i < lastVisible)
                         allChildrenHeight += ChildSpacing;
                     if (ChildrenEqualSize || child.Greedy || child.VerticalAlignment == EVerticalAlignment.Stretch)
                         numExpand++;
@@ -105,7 +107,7 @@ namespace PixelEngine
                                                 this.ContentLayout.Width, childHeight, this.ContentLayout.Alpha * base.alpha), this);
                             height += childHeight;
                         }
-                        if (children.FindIndex(i + 1, c => c.Visible) >= 0)
+                        if (i < lastVisible)
                             height += ChildSpacing;
                     }
                 }
