@@ -792,15 +792,15 @@ namespace PixelEngine
 		}
 
 		public List<PixAnimationSequence> GetAnimations(string imageName) {
-			List<PixAnimationSequence> outImages = null;
-			animations.TryGetValue(imageName, out outImages);
-			return outImages;
+			List<PixAnimationSequence> outAnimations = null;
+			animations.TryGetValue(imageName, out outAnimations);
+			return outAnimations;
 		}
 
 		public List<PixAnimationCoordinateSet> GetAnimationCoordinates(string imageName) {
-			List<PixAnimationCoordinateSet> outImages = null;
-			coordinateSets.TryGetValue(imageName, out outImages);
-			return outImages;
+			List<PixAnimationCoordinateSet> outCoordinateSets = null;
+			coordinateSets.TryGetValue(imageName, out outCoordinateSets);
+			return outCoordinateSets;
 		}		
 
     public PixSound AddSound(string soundName) {
