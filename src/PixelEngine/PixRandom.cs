@@ -85,18 +85,18 @@ namespace PixelEngine
             return mean + stdDev * randStdNormal;
         }
 
-        public Vector2 RandomVector(float minLength, float maxLengh)
+        public Vector2 RandomVector(float minLength, float maxLength)
         {
-            float vectorLength = minLength + (Next() * (maxLengh - minLength));
+            float vectorLength = minLength + (Next() * (maxLength - minLength));
             return PixUtil.GetAngleUnitVector(Next() * MathHelper.TwoPi) * vectorLength;
         }
 
         /// <summary>
         /// Returns a random Vector3, with random direction and a length between minLength and maxLength.
         /// </summary>
-        public Vector3 RandomVector3(float minLength, float maxLengh)
+        public Vector3 RandomVector3(float minLength, float maxLength)
         {
-            float vectorLength = minLength + (Next() * (maxLengh - minLength));
+            float vectorLength = minLength + (Next() * (maxLength - minLength));
 
             Vector3 vec = new Vector3(-0.5f) + new Vector3(Next(), Next(), Next());
             // Direction from a cube is not uniform over the sphere. An all-zero offset cannot be

@@ -72,11 +72,11 @@ public class PixSoundInstance
     {
     }
 
-    public void Apply3D(Vector3 postion)
+    public void Apply3D(Vector3 position)
     {
         // The emitter is shared, so its position is set right before Apply3D. The sound's 3D
         // position only changes when this is called again.
-        audioEmitter.Position = postion;
+        audioEmitter.Position = position;
         instance.Apply3D(AudioListener, audioEmitter);
     }
 }
