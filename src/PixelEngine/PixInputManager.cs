@@ -497,7 +497,7 @@ namespace PixelEngine
 			{
 				if (WasPressed(name))
 				{
-					// Send requested a click, store it
+					// Sender requested a click, store it
 					clickRequests[sender] = name;
 				}
 				else if (!clickRequests.ContainsKey(sender))
@@ -746,8 +746,8 @@ namespace PixelEngine
 		/// <summary>
 		/// Sets the position of the mouse
 		/// </summary>
-		/// <param name="postion">Position.</param>
-		public void SetMousePosition(Vector2 postion)
+		/// <param name="position">Position.</param>
+		public void SetMousePosition(Vector2 position)
 		{
 		}
 
