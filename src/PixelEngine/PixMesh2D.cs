@@ -27,22 +27,22 @@ namespace PixelEngine
             Alpha = 1;
         }
 
-        public void Generate(VertexPositionTexture[] SourceVertices, short[] SourceIndices)
+        public void Generate(VertexPositionTexture[] sourceVertices, short[] sourceIndices)
         {
             graphicsDevice = PixGame.Instance.GameHost.GraphicsDevice;
-            numVertices = SourceVertices.Length;
-            numIndices = SourceIndices.Length;
+            numVertices = sourceVertices.Length;
+            numIndices = sourceIndices.Length;
             // Every three indices make one triangle, so an index count that is not a multiple of
             // three leaves the remainder unused.
             numPrimitives = numIndices / 3; // 3 vertexPerPrimitive
 
             vertexBuffer = new VertexBuffer(graphicsDevice,
                 VertexPositionTexture.VertexDeclaration, numVertices, BufferUsage.WriteOnly);
-            vertexBuffer.SetData(SourceVertices);
+            vertexBuffer.SetData(sourceVertices);
 
             indexBuffer = new IndexBuffer(graphicsDevice,
                 typeof(short), numIndices, BufferUsage.WriteOnly);
-            indexBuffer.SetData(SourceIndices);
+            indexBuffer.SetData(sourceIndices);
         }
 
         public void Draw()
