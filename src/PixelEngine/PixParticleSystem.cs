@@ -150,9 +150,9 @@ namespace PixelEngine
                 // A sprite index is turned into a pixel offset across one long strip, which then
                 // wraps to rows: with width 16 on a 64-wide sheet, frame 5 gives x = 16 and y = 1
                 // * spriteHeight.
-                int textureNum = p.Type.Frames == null ? 0 : p.Type.Frames[p.CurrentFrame] * spriteWidth;
-                spriteSubRectangle.X = textureNum % particleImage.Width;
-                spriteSubRectangle.Y = (textureNum / particleImage.Width) * spriteHeight;
+                int stripOffset = p.Type.Frames == null ? 0 : p.Type.Frames[p.CurrentFrame] * spriteWidth;
+                spriteSubRectangle.X = stripOffset % particleImage.Width;
+                spriteSubRectangle.Y = (stripOffset / particleImage.Width) * spriteHeight;
 
                 PixColor renderColor = p.Color;
                 // Scales the color's own alpha by the fade, so a fade of 0.5 on alpha 200 gives
