@@ -42,10 +42,8 @@ namespace PixelEngine
         /// <returns></returns>
         public static PixImage CreateRectangleImage(int width, int height, PixColor outlineColor, int outlineWidth, PixColor fillColor)
         {
-            int tWidth = width;
-            int tHeight = height;
-            // Row-major buffer, so pixel (x, y) lives at index x + y * tWidth.
-            PixColor[] data = new PixColor[tWidth * tHeight];
+            // Row-major buffer, so pixel (x, y) lives at index x + y * width.
+            PixColor[] data = new PixColor[width * height];
 
             for (int x = 0; x < width; x++)
             {
@@ -57,16 +55,16 @@ namespace PixelEngine
                     // is fill.
                     if (x < outlineWidth || x >= width - outlineWidth || y < outlineWidth || y >= height - outlineWidth)
                     {
-                        SetTexturePixel(data, tWidth, x, y, outlineColor);
+                        SetTexturePixel(data, width, x, y, outlineColor);
                     }
                     else
                     {
-                        SetTexturePixel(data, tWidth, x, y, fillColor);
+                        SetTexturePixel(data, width, x, y, fillColor);
                     }
                 }
             }
 
-            return PixImage.FromColorData(data, tWidth, tHeight);
+            return PixImage.FromColorData(data, width, height);
         }
 
         /// <summary>
