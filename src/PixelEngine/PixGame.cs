@@ -672,8 +672,7 @@ namespace PixelEngine
 
 		private byte[] StringToUTF8ByteArray(String pXmlString) {
 			UTF8Encoding encoding = new UTF8Encoding();
-			Byte[] byteArray = encoding.GetBytes(pXmlString);
-			return byteArray;
+			return encoding.GetBytes(pXmlString);
 		}
 
 		public string ReadText(string textPath) {
@@ -1026,7 +1025,7 @@ namespace PixelEngine
 		}
 
     public PixFont AddFont(string fontName, PixImage fontImage, bool isFixedWidth) {
-      var newFont = isFixedWidth ? (PixFont)new PixFixedWidthFont(fontImage) : new PixFont(fontImage, false);
+      var newFont = isFixedWidth ? new PixFixedWidthFont(fontImage) : new PixFont(fontImage, false);
       fonts[fontName] = newFont;
       return newFont;
     }

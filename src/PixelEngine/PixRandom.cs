@@ -44,7 +44,7 @@ namespace PixelEngine
             seed = (seed * 16807U) % UInt32.MaxValue;
             // The result lies in [0, 1) because seed is less than UInt32.MaxValue after the
             // modulus.
-            return (float)seed / (float)UInt32.MaxValue;
+            return (float)seed / UInt32.MaxValue;
         }
 
         public double NextDouble()
