@@ -15,7 +15,7 @@ namespace PixelEngine
         private bool suspended;
         private Action resumeAction;
         private float transitionSeconds;
-        private float transitionSecondsSoFar;
+        private float transitionSecondsLeft;
 
         public bool UpdateWhenPaused { get; set; }
 
@@ -91,11 +91,11 @@ namespace PixelEngine
         /// </summary>
         internal bool UpdateTransitionInternal(float secondsElapsed)
         {
-            // transitionSecondsSoFar counts down from TransitionSeconds, which BeginTransition
+            // transitionSecondsLeft counts down from TransitionSeconds, which BeginTransition
             // sets. Without BeginTransition it starts at 0 and the first call returns false.
-            transitionSecondsSoFar -= secondsElapsed;
+            transitionSecondsLeft -= secondsElapsed;
 
-            if (transitionSecondsSoFar < 0)
+            if (transitionSecondsLeft < 0)
             {
                 return false;
             }
@@ -103,7 +103,7 @@ namespace PixelEngine
             {
                 // The value passed in is the remaining seconds divided by TransitionSeconds. For
                 // example, 0.25 s left of 0.5 gives 0.5.
-                return UpdateTransition(transitionSecondsSoFar / transitionSeconds);
+                return UpdateTransition(transitionSecondsLeft / transitionSeconds);
             }
         }
 
@@ -117,7 +117,7 @@ namespace PixelEngine
 
         public virtual void BeginTransition()
         {
-            transitionSecondsSoFar = transitionSeconds;
+            transitionSecondsLeft = transitionSeconds;
         }
 
         public virtual void Stop()
