@@ -292,8 +292,8 @@ namespace PixelEngine
 			this.scaleFactor = scaleFactor;
 
 			float scale = 1.0f;
-			int width = screenWidth;
-			int height = screenHeight;
+			int prevWidth = screenWidth;
+			int prevHeight = screenHeight;
 			float prevScale = 1.0f;
 			int currentScreenWidth;
 			int currentScreenHeight;
@@ -309,14 +309,14 @@ namespace PixelEngine
 				// wins over the max bound.
 				if((minHeight != 0 && currentScreenHeight < minHeight) || (minWidth != 0 && currentScreenWidth < minWidth)) {
 					scale = prevScale;
-          currentScreenWidth = width;
-          currentScreenHeight = height;
+          currentScreenWidth = prevWidth;
+          currentScreenHeight = prevHeight;
           break;
         } else if((maxHeight == 0 || currentScreenHeight <= maxHeight) && (maxWidth == 0 || currentScreenWidth <= maxWidth)) {
           break;
         } else {
-          width = currentScreenWidth;
-          height = currentScreenHeight;
+          prevWidth = currentScreenWidth;
+          prevHeight = currentScreenHeight;
           prevScale = scale;
           // If scaleFactor is zero or negative and the max bounds are never met, this loop never
           // ends.
