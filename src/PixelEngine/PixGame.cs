@@ -912,11 +912,11 @@ namespace PixelEngine
 			return music[musicName];
 		}
 
-		public PixMusic AddMusic(string musicName, PixMusic    sound)
+		public PixMusic AddMusic(string musicName, PixMusic newMusic)
 		{
 			UpdateLoading();
 
-			music[musicName] = sound;
+			music[musicName] = newMusic;
 			return music[musicName];
 		}
 
