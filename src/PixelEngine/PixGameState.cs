@@ -3,14 +3,12 @@ using System;
 namespace PixelEngine
 {
     /// <summary>
-    /// A configurable game state (separated from a game screen) similar to a scene
+    /// A configurable game state (separated from a game screen) similar to a scene.
+    /// Base game state. The game calls Start, Update and Stop on it, and the drawing hooks are
+    /// called from PixGame2D.Draw.
     /// </summary>
     public class PixGameState
     {
-        /// <summary>
-        /// Base game state. The game calls Start, Update and Stop on it, and the drawing hooks are
-        /// called from PixGame2D.Draw.
-        /// </summary>
         private string name;
         private bool suspended;
         private Action resumeAction;

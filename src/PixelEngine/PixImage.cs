@@ -7,15 +7,13 @@ using Microsoft.Xna.Framework.Graphics;
 namespace PixelEngine
 {
 	/// <summary>
-	/// A raw image (2d bitmap) that can be drawn or easily retrieved from the level manager
+	/// A raw image (2d bitmap) that can be drawn or easily retrieved from the level manager.
+	/// A 2D image backed by a texture. It can keep an optional CPU copy of the pixels (data),
+	/// and may share another image's texture through BaseImage.
 	/// </summary>
 	public class PixImage
 	{
 		#region Field Region
-		/// <summary>
-		/// A 2D image backed by a texture. It can keep an optional CPU copy of the pixels (data),
-		/// and may share another image's texture through BaseImage.
-		/// </summary>
 		static int CurrentID;
 
 		Texture2D texture;

@@ -5,13 +5,11 @@ using System.Collections;
 namespace PixelEngine
 {
     /// <summary>
-    /// Like a PixImage, but used to point to a subsection of a PixImage, or a collection of subimages
+    /// Like a PixImage, but used to point to a subsection of a PixImage, or a collection of subimages.
+    /// A read-only pixel or mask view over a rectangle of an image, with optional flipping.
     /// </summary>
     public class PixMask
     {
-        /// <summary>
-        /// A read-only pixel or mask view over a rectangle of an image, with optional flipping.
-        /// </summary>
         PixImage image;
         BitArray bitMask;
         /// <summary>
