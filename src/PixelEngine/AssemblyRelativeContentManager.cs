@@ -18,7 +18,7 @@ namespace PixelEngine
     {
         public static String AssemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-        public static Stream OpenAseemblyRelativeStream(string relativePath)
+        public static Stream OpenAssemblyRelativeStream(string relativePath)
         {
             return File.OpenRead(Path.Combine(AssemblyPath, relativePath));
         }
@@ -33,7 +33,7 @@ namespace PixelEngine
         /// </summary>
         protected override Stream OpenStream(string assetName)
         {
-            return OpenAseemblyRelativeStream(Path.Combine(RootDirectory, assetName) + ".xnb");
+            return OpenAssemblyRelativeStream(Path.Combine(RootDirectory, assetName) + ".xnb");
         }
     }
 }
