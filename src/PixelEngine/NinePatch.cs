@@ -310,24 +310,24 @@ namespace PixelEngine
             if (image != null)
             {
 
-                var targetScale = 0.5f;
+                var depth = 0.5f;
                 // Alpha combines the panel color, the layout's alpha and this element's own alpha,
                 // truncated to int. For example, A 255 at layout alpha 0.5 and Alpha 1 gives 127.
                 var color = new PixColor((int)Color.R, (int)Color.G, (int)Color.B, (int)(Color.A * ContentLayout.Alpha * Alpha));
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref ul.Source, ref ul.Destination, color);
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref um.Source, ref um.Destination, color);
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref ur.Source, ref ur.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ul.Source, ref ul.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref um.Source, ref um.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ur.Source, ref ur.Destination, color);
 
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref ml.Source, ref ml.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ml.Source, ref ml.Destination, color);
                 if (drawCenter)
                 {
-                    PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref m.Source, ref m.Destination, color);
+                    PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref m.Source, ref m.Destination, color);
                 }
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref mr.Source, ref mr.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref mr.Source, ref mr.Destination, color);
 
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref ll.Source, ref ll.Destination, color);
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref lm.Source, ref lm.Destination, color);
-                PixGame.Instance.UIGraphicsContext.DrawImage(image, targetScale, ref lr.Source, ref lr.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ll.Source, ref ll.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref lm.Source, ref lm.Destination, color);
+                PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref lr.Source, ref lr.Destination, color);
             }
             // Otherwise the panel is drawn first and the content lands above it.
             if (!DrawOnTop)
