@@ -313,7 +313,7 @@ namespace PixelEngine
                 var depth = 0.5f;
                 // Alpha combines the panel color, the layout's alpha and this element's own alpha,
                 // truncated to int. For example, A 255 at layout alpha 0.5 and Alpha 1 gives 127.
-                var color = new PixColor((int)Color.R, (int)Color.G, (int)Color.B, (int)(Color.A * ContentLayout.Alpha * Alpha));
+                var color = new PixColor(Color.R, Color.G, Color.B, (int)(Color.A * ContentLayout.Alpha * Alpha));
                 PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ul.Source, ref ul.Destination, color);
                 PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref um.Source, ref um.Destination, color);
                 PixGame.Instance.UIGraphicsContext.DrawImage(image, depth, ref ur.Source, ref ur.Destination, color);
