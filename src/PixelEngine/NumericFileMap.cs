@@ -50,20 +50,20 @@ namespace PixelEngine
 
 		public bool ContainsNumberString(string numberString)
 		{
-			int intVal = 0;
-			if (int.TryParse(numberString, out intVal))
+			int number = 0;
+			if (int.TryParse(numberString, out number))
 			{
-				return ContainsNumber(intVal);
+				return ContainsNumber(number);
 			}
 			return false;
 		}
 
 		public string GetFilename(string numberString)
 		{
-			int intVal = 0;
-			if (int.TryParse(numberString, out intVal))
+			int number = 0;
+			if (int.TryParse(numberString, out number))
 			{
-				return GetFilename(intVal);
+				return GetFilename(number);
 			}
 			return null;
 		}
@@ -91,29 +91,29 @@ namespace PixelEngine
 		{
 			// Each segment is mapped on its own, and segments not in the map stay as they are.
 			// With only "saves"=0 mapped, "saves/slot1" becomes "0/slot1".
-			string[] array = filename.Split(Path.DirectorySeparatorChar);
-			for (int i = 0; i < array.Length; ++i)
+			string[] segments = filename.Split(Path.DirectorySeparatorChar);
+			for (int i = 0; i < segments.Length; ++i)
 			{
-				if (ContainsFilename(array[i]))
+				if (ContainsFilename(segments[i]))
 				{
-					array[i] = GetFileNumber(array[i]).ToString();
+					segments[i] = GetFileNumber(segments[i]).ToString();
 				}
 			}
-			return String.Join(new String(Path.DirectorySeparatorChar, 1), array);
+			return String.Join(new String(Path.DirectorySeparatorChar, 1), segments);
 		}
 
 		// Chops the path into parts, and replaces numbers with filenames
 		public string ToFilenameString(string numberString)
 		{
-			string[] array = numberString.Split(Path.DirectorySeparatorChar);
-			for (int i = 0; i < array.Length; ++i)
+			string[] segments = numberString.Split(Path.DirectorySeparatorChar);
+			for (int i = 0; i < segments.Length; ++i)
 			{
-				if (ContainsNumberString(array[i]))
+				if (ContainsNumberString(segments[i]))
 				{
-					array[i] = GetFilename(array[i]);
+					segments[i] = GetFilename(segments[i]);
 				}
 			}
-			return String.Join(new String(Path.DirectorySeparatorChar, 1), array);
+			return String.Join(new String(Path.DirectorySeparatorChar, 1), segments);
 		}
 
 		// Converts a path to its numeric form
@@ -145,10 +145,10 @@ namespace PixelEngine
 		public static NumericFileMap FromStream(Stream inputStream)
 		{
 			var numericFileMap = new NumericFileMap();
-			using (StreamReader stream = new StreamReader(inputStream))
+			using (StreamReader reader = new StreamReader(inputStream))
 			{
 				string line = null;
-				while ((line = stream.ReadLine()) != null)
+				while ((line = reader.ReadLine()) != null)
 				{
 					string[] parts = line.Split('\t');
 					if (parts.Length > 1)
@@ -168,11 +168,11 @@ namespace PixelEngine
 		/// </summary>
 		public void Save(Stream outputStream)
 		{
-			using (StreamWriter stream = new StreamWriter(outputStream))
+			using (StreamWriter writer = new StreamWriter(outputStream))
 			{
 				foreach (int number in intToString.Keys)
 				{
-					stream.WriteLine(number.ToString() + "\t" + intToString[number]);
+					writer.WriteLine(number.ToString() + "\t" + intToString[number]);
 				}
 			}
 		}
