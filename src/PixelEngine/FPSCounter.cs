@@ -50,7 +50,7 @@ namespace PixelEngine
             // window.
             if (this.secondsElapsedInWindow > this.windowSeconds)
             {
-                float avg = this.secondsElapsedInWindow / (float)this.framesInWindow;
+                float avg = this.secondsElapsedInWindow / this.framesInWindow;
                 this.averageFPS = (1.0f / avg);
 
                 this.longestFPS = (1.0f / longestSoFar);

@@ -69,8 +69,8 @@ namespace PixelEngine
             // Ceiling gives partial edge areas a tile of their own. For example, width 100 with
             // tileWidth 32 gives 4 tiles, and the last covers x 96 to 127 with 28 columns outside
             // the image.
-            numTilesX = (int)Math.Ceiling((float)width / (float)tileWidth);
-            numTilesY = (int)Math.Ceiling((float)height / (float)tileHeight);
+            numTilesX = (int)Math.Ceiling((float)width / tileWidth);
+            numTilesY = (int)Math.Ceiling((float)height / tileHeight);
 
             this.images = new PixImage[numTilesX, numTilesY];
             this.dirty = new bool[numTilesX, numTilesY];
