@@ -24,7 +24,7 @@ namespace PixelEngine
         borderThickness = value;
         // The wrapped child is inset by the thickness on all four sides, so it sits inside the
         // strips rather than under them.
-        leftWrapWdith = rightWrapWidth = topWrapHeight = bottomWrapHeight = borderThickness;
+        leftWrapWidth = rightWrapWidth = topWrapHeight = bottomWrapHeight = borderThickness;
       }
     }
 

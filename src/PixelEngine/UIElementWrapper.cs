@@ -16,7 +16,7 @@ namespace PixelEngine
             set => child = value;
         }
 
-        protected float leftWrapWdith;
+        protected float leftWrapWidth;
         protected float rightWrapWidth;
         protected float topWrapHeight;
         protected float bottomWrapHeight;
@@ -34,7 +34,7 @@ namespace PixelEngine
                 child.GetSize(out width, out height);
             }
 
-            width += leftWrapWdith + rightWrapWidth;
+            width += leftWrapWidth + rightWrapWidth;
             height += topWrapHeight + bottomWrapHeight;
         }
 
@@ -43,9 +43,9 @@ namespace PixelEngine
             if (child != null && child.Visible)
             {
                 // The child gets the content area minus the margins on each side.
-                child.SetLayout(new UILayout(new Vector2(this.ContentLayout.Offset.X + leftWrapWdith,
+                child.SetLayout(new UILayout(new Vector2(this.ContentLayout.Offset.X + leftWrapWidth,
                                         this.ContentLayout.Offset.Y + topWrapHeight),
-                                        this.ContentLayout.Width - (leftWrapWdith + rightWrapWidth),
+                                        this.ContentLayout.Width - (leftWrapWidth + rightWrapWidth),
                                         this.ContentLayout.Height - (topWrapHeight + bottomWrapHeight),
                                         this.ContentLayout.Alpha * base.alpha), this);
             }
