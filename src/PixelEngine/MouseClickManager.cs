@@ -19,7 +19,7 @@ namespace PixelEngine
         /// The pointer position as a fraction of the screen, 0 to 1 on each axis; (0.5, 0.5) is
         /// the middle of the screen.
         /// </summary>
-        public Vector2 CurrentPostion
+        public Vector2 CurrentPosition
         {
             get { return currentPosition; }
         }

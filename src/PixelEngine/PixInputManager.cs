@@ -735,7 +735,7 @@ namespace PixelEngine
 				return Vector2.Zero;
 			}
 				
-			Vector2 zeroToOne = mouseClickManager.CurrentPostion;
+			Vector2 zeroToOne = mouseClickManager.CurrentPosition;
 				
 			// The position is in the 0 to 1 range; for example (0.5, 0.25) on a 1280 by 720 screen
 			// gives (640, 180).
