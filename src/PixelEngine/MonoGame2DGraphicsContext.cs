@@ -44,12 +44,12 @@ namespace PixelEngine
             // The destination rectangle sets the drawn size, so the source region is stretched to
             // fit. srcRect is relative to the image, so an srcRect at (0,0) reads from (XOffset,
             // YOffset) in the texture.
-            spriteBatch.Draw(image.Texture, new Rectangle(destRect.X, destRect.Y, destRect.Width, destRect.Height), new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), 0f, Vector2.Zero, SpriteEffects.None, depth);
+            spriteBatch.Draw(image.Texture, destRect, new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), 0f, Vector2.Zero, SpriteEffects.None, depth);
         }
 
         public override void DrawImage(PixImage image, float depth, ref Rectangle srcRect, ref Rectangle destRect, PixColor color, SpriteEffects spriteEffects)
         {
-            spriteBatch.Draw(image.Texture, new Rectangle(destRect.X, destRect.Y, destRect.Width, destRect.Height), new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), 0f, Vector2.Zero, spriteEffects, depth);
+            spriteBatch.Draw(image.Texture, destRect, new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), 0f, Vector2.Zero, spriteEffects, depth);
         }
 
         public override void DrawImage(PixImage image, float x, float y, float depth, ref Rectangle srcRect, PixColor color)
@@ -78,13 +78,13 @@ namespace PixelEngine
             // Rotation is converted as PI/2 minus the given angle, so an input of PI/2 draws
             // unrotated and an input of 0 turns the sprite a quarter turn clockwise. The origin is
             // both the pivot and the anchor placed at (x, y).
-            spriteBatch.Draw(image.Texture, new Vector2(x, y), new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), (float)(Math.PI / 2) - rotation, new Vector2(origin.X, origin.Y), scale, SpriteEffects.None, depth);
+            spriteBatch.Draw(image.Texture, new Vector2(x, y), new Rectangle(srcRect.X + image.XOffset, srcRect.Y + image.YOffset, srcRect.Width, srcRect.Height), color.ToNativeColor(), (float)(Math.PI / 2) - rotation, origin, scale, SpriteEffects.None, depth);
         }
 
         public void DrawImage(PixImage image, float x, float y, float depth, PixColor color, float rotation, Vector2 origin, float scale)
         {
             // Same angle conversion as the srcRect overload, applied to the whole image region.
-            spriteBatch.Draw(image.Texture, new Vector2(x, y), new Rectangle(image.XOffset, image.YOffset, image.Width, image.Height), color.ToNativeColor(), (float)(Math.PI / 2) - rotation, new Vector2(origin.X, origin.Y), scale, SpriteEffects.None, depth);
+            spriteBatch.Draw(image.Texture, new Vector2(x, y), new Rectangle(image.XOffset, image.YOffset, image.Width, image.Height), color.ToNativeColor(), (float)(Math.PI / 2) - rotation, origin, scale, SpriteEffects.None, depth);
         }
     }
 }
