@@ -6,7 +6,7 @@ namespace PixelEngine
     {
         string upName;
         string downName;
-        string? inputModifier;
+        string inputModifier;
 
         public InputAxis(string downName, string upName) : this(downName, upName, null)
         {
@@ -14,7 +14,7 @@ namespace PixelEngine
         /// <summary>
         /// The first argument gives -1 and the second gives +1.
         /// </summary>
-        public InputAxis(string downName, string upName, string? inputModifier)
+        public InputAxis(string downName, string upName, string inputModifier)
         {
             this.upName = upName;
             this.downName = downName;
