@@ -368,7 +368,7 @@ namespace PixelEngine
 				StartLoading();
 			}
 
-			TouchButton.InitilizeToggleGroups();
+			TouchButton.InitializeToggleGroups();
 
 			userInterface = new PixUI(0, 0, this.screenWidth, this.screenHeight);
 

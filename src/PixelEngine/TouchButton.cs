@@ -61,7 +61,7 @@ namespace PixelEngine
         /// <summary>
         /// Must run before any ToggleGroup is assigned; the static dictionary is null until then.
         /// </summary>
-        public static void InitilizeToggleGroups()
+        public static void InitializeToggleGroups()
         {
             ToggleGroups = new Dictionary<string, List<TouchButton>>();
         }
