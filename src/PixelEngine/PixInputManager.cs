@@ -906,7 +906,7 @@ namespace PixelEngine
 
 				// A Moved report at an unchanged position is treated as Held, which is the only
 				// state that can raise a Hold gesture.
-				if (pixTouch.TouchState == EPixTouchState.Moved && pixTouch.Position == status.LastPostion)
+				if (pixTouch.TouchState == EPixTouchState.Moved && pixTouch.Position == status.LastPosition)
 				{
 					pixTouch.TouchState = EPixTouchState.Held;
 				}
@@ -924,7 +924,7 @@ namespace PixelEngine
 					touchStatus[pixTouch.TouchID] = new PixTouchStatus()
 					{
 						StartPosition = pixTouch.Position,
-						LastPostion = pixTouch.Position,
+						LastPosition = pixTouch.Position,
 						PositionOfLastVelocitySample = pixTouch.Position,
 						GotInfoThisFrame = true
 					};
@@ -975,7 +975,7 @@ namespace PixelEngine
 			switch (pixTouch.TouchState)
 			{
 				case EPixTouchState.Moved:
-					touchStatusValue.LastDelta = pixTouch.Position - touchStatusValue.LastPostion;
+					touchStatusValue.LastDelta = pixTouch.Position - touchStatusValue.LastPosition;
 
 					HandleGesture(userInterface, new PixGesture()
 					{
@@ -986,7 +986,7 @@ namespace PixelEngine
 						StartPosition = touchStatusValue.StartPosition
 					});
 
-					touchStatusValue.LastPostion = pixTouch.Position;
+					touchStatusValue.LastPosition = pixTouch.Position;
 					// Once a touch has strayed 30 px from its start it can no longer raise a Hold,
 					// even if it comes back.
 					if (distance >= 30)

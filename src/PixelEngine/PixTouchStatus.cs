@@ -11,7 +11,7 @@ namespace PixelEngine
         /// <summary>Where the touch started.</summary>
         public Vector2 StartPosition;
         /// <summary>Where the touch was at its last move.</summary>
-        public Vector2 LastPostion;
+        public Vector2 LastPosition;
         /// <summary>The movement at the last move.</summary>
         public Vector2 LastDelta;
         /// <summary>Whether the touch has been handled this frame.</summary>
