@@ -72,11 +72,11 @@ namespace PixelEngine
 				// The data must hold at least NumTilesX*NumTilesY bytes. On a map 4 tiles wide,
 				// tile (1,2) is byte 1+2*4=9.
 				var rawTileData = Convert.FromBase64String(TileData);
-				for (int tileZ = 0; tileZ < TileContext.NumTilesY; ++tileZ)
+				for (int tileY = 0; tileY < TileContext.NumTilesY; ++tileY)
 				{
 					for (int tileX = 0; tileX < TileContext.NumTilesX; ++tileX)
 					{
-						Tiles[tileX, tileZ] = rawTileData[tileX + tileZ * TileContext.NumTilesX];
+						Tiles[tileX, tileY] = rawTileData[tileX + tileY * TileContext.NumTilesX];
 					}
 				}
 			}
@@ -108,11 +108,11 @@ namespace PixelEngine
 		public void PreSave()
 		{
 			var rawTileData = new byte[TileContext.NumTilesX * TileContext.NumTilesY];
-			for (int tileZ = 0; tileZ < TileContext.NumTilesY; ++tileZ)
+			for (int tileY = 0; tileY < TileContext.NumTilesY; ++tileY)
 			{
 				for (int tileX = 0; tileX < TileContext.NumTilesX; ++tileX)
 				{
-					rawTileData[tileX + tileZ * TileContext.NumTilesX] = Tiles[tileX, tileZ];
+					rawTileData[tileX + tileY * TileContext.NumTilesX] = Tiles[tileX, tileY];
 				}
 			}
 			TileData = Convert.ToBase64String(rawTileData);
