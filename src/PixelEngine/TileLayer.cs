@@ -146,8 +146,8 @@ namespace PixelEngine
 			byte bottomRight = Tiles[tileX + 1, tileY + 1];
             // Dividing by 15 maps tile values 0..15 onto 0..1.
             return PixUtil.Lerp(
-                PixUtil.Lerp((float)topLeft, (float)topRight, xpct),
-                PixUtil.Lerp((float)bottomLeft, (float)bottomRight, xpct),
+                PixUtil.Lerp(topLeft, topRight, xpct),
+                PixUtil.Lerp(bottomLeft, bottomRight, xpct),
                 ypct) / 15f;
 		}
 
@@ -231,7 +231,7 @@ namespace PixelEngine
 						// value can be reported more than once.
 						if (tile > 0)
 						{
-							collideAction((int)tile);
+							collideAction(tile);
 						}
 					}
 				}
