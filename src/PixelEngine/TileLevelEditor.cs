@@ -519,7 +519,7 @@ namespace PixelEngine {
 			}
 
 			PixColor collisionColor = PixColor.White;
-			PixColor collisionFaintColor = new PixColor(255, 200, 200, 50);
+			PixColor faintColor = new PixColor(255, 200, 200, 50);
 
 			Rectangle screenRect = GetScreenRectangle(TileContext.Scale);
 
@@ -546,7 +546,7 @@ namespace PixelEngine {
 								layer.Draw(collisionColor, TileContext.Scale, screenRect);
 							}
 						} else if (!viewLevel) {
-							layer.Draw(collisionFaintColor, TileContext.Scale, screenRect);
+							layer.Draw(faintColor, TileContext.Scale, screenRect);
 						}
 					}
 				}
@@ -578,9 +578,9 @@ namespace PixelEngine {
 		int touchID;
 
 		public override bool HandleTouch(PixTouch touch) {
-			var touch2 = touch;
-			touch2.Position += new Vector2(PixGame2D.Instance.CameraX, PixGame2D.Instance.CameraY);
-			touch2.Position = touch2.Position / (EditLayer.TileContext.TileSize * EditLayer.TileContext.Scale);
+			var scaledTouch = touch;
+			scaledTouch.Position += new Vector2(PixGame2D.Instance.CameraX, PixGame2D.Instance.CameraY);
+			scaledTouch.Position = scaledTouch.Position / (EditLayer.TileContext.TileSize * EditLayer.TileContext.Scale);
 
 			switch (touch.TouchState) {
 			case EPixTouchState.Pressed:
@@ -594,16 +594,16 @@ namespace PixelEngine {
 				break;
 			}
 
-			return TileLevelEditor.Instance.HandleTouch(touch2, touch);
+			return TileLevelEditor.Instance.HandleTouch(scaledTouch, touch);
 		}
 
 		public override bool HandleGesture(PixGesture gesture) {
-			var gesture2 = gesture;
+			var scaledGesture = gesture;
 
-			gesture2.Position += new Vector2(PixGame2D.Instance.CameraX, PixGame2D.Instance.CameraY);
-			gesture2.Position = gesture2.Position / (EditLayer.TileContext.TileSize * EditLayer.TileContext.Scale);
+			scaledGesture.Position += new Vector2(PixGame2D.Instance.CameraX, PixGame2D.Instance.CameraY);
+			scaledGesture.Position = scaledGesture.Position / (EditLayer.TileContext.TileSize * EditLayer.TileContext.Scale);
 
-			return TileLevelEditor.Instance.HandleGesture(gesture2, gesture);
+			return TileLevelEditor.Instance.HandleGesture(scaledGesture, gesture);
 		}
 	}
 }
