@@ -364,17 +364,16 @@ namespace PixelEngine
 
 				// Find the proper location
 				ThreadSafeListNode<T> curr = first;
-				// This local shadows the field; the field is written as this.last below.
-				ThreadSafeListNode<T> last = null;
+				ThreadSafeListNode<T> previous = null;
 				while (curr != null && curr.Value.CompareTo(value) > 0)
 				{
-					last = curr;
+					previous = curr;
 					curr = curr.Next;
 				}
 
 				// Insert
 				node.Next = curr;
-				node.Previous = last;
+				node.Previous = previous;
 				if (node.Next != null)
 				{
 					node.Next.Previous = node;
