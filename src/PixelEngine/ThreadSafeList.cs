@@ -352,7 +352,7 @@ namespace PixelEngine
 	/// Keeps the list in descending order. The new value goes before existing equal values, so
 	/// adding 5 to 9,5,2 puts it between 9 and the old 5.
 	/// </summary>
-	public class OrderedThreadSafeListBak<T> : ThreadSafeList<T> where T : class, IComparable
+	public class OrderedThreadSafeList<T> : ThreadSafeList<T> where T : class, IComparable
 	{
 		public void AddSorted(T value)
 		{
