@@ -39,7 +39,7 @@ namespace PixelEngine
 			this.mapPath = mapPath;
 			// The backup sits beside the map with a ".bak" extension, so "filenames.dat" becomes
 			// "filenames.bak".
-			string outputPath = System.IO.Path.ChangeExtension(mapPath, ".bak");
+			string backupPath = System.IO.Path.ChangeExtension(mapPath, ".bak");
 			// If the filename map exists, then just load it
 			if (FileExists(mapPath))
 			{
@@ -50,12 +50,12 @@ namespace PixelEngine
 					numericFileMap = NumericFileMap.FromStream(stream);
 				}
 				// Next time we boot, if our next to the last save was interrupted, we can still load that
-				SaveNumericFileMap(outputPath);
+				SaveNumericFileMap(backupPath);
 			}
 			// Or if it doesn't exist, see if a backup exists
-			else if (FileExists(outputPath))
+			else if (FileExists(backupPath))
 			{
-				using (Stream stream = OpenSaveFile(outputPath, true, false))
+				using (Stream stream = OpenSaveFile(backupPath, true, false))
 				{
 					numericFileMap = NumericFileMap.FromStream(stream);
 				}
