@@ -498,8 +498,7 @@ namespace PixelEngine
 
         public PixImage LoadImage(string name, string imagePath)
         {
-            Texture2D texture = ActiveContentManager.Load<Texture2D>(imagePath);
-            return new PixImage(texture);
+            return new PixImage(ActiveContentManager.Load<Texture2D>(imagePath));
         }
 
         public PixSound LoadSound(string name, string soundPath)
@@ -509,8 +508,7 @@ namespace PixelEngine
 
         public PixMusic LoadMusic(string name, string musicPath)
         {
-            Song music = ActiveContentManager.Load<Song>(musicPath);
-            return new PixMusic(name, music);
+            return new PixMusic(name, ActiveContentManager.Load<Song>(musicPath));
         }
 
         public PixFont LoadFont(string name, string fontPath)
