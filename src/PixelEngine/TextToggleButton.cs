@@ -1,6 +1,6 @@
 namespace PixelEngine
 {
-	// Stateful image button
+	// Stateful text button
 	public class TextToggleButton : TextTouchButton
 	{
         private string onText;
