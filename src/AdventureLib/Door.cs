@@ -41,8 +41,8 @@ namespace AdventureLib
             if (OpenAction != null && !OpenAction(entity)) return false;
             // The sound comes from whichever door of the pair is louder, at that louder volume.
             // Without an OtherDoor this door is the louder one.
-            Door d = (OtherDoor == null || Volume > OtherDoor.Volume) ? this : OtherDoor;
-            float volume = d.Volume;
+            Door louderDoor = (OtherDoor == null || Volume > OtherDoor.Volume) ? this : OtherDoor;
+            float volume = louderDoor.Volume;
             // Only a MovingActor is transported; any other entity gets null and stays put.
             if (Transport(entity as MovingActor))
             {
@@ -56,7 +56,7 @@ namespace AdventureLib
                     AdventureGameState.Instance.MoveCameraInstantly = true;
                 }
                 // Sounds from non-player actors are rate-limited; the player's are not.
-                d.PlayDoorSound(volume, !(entity is AdventurePlayer));
+                louderDoor.PlayDoorSound(volume, !(entity is AdventurePlayer));
             }
 
             return true;

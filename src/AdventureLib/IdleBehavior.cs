@@ -63,7 +63,7 @@ namespace AdventureLib
                 }
 
                 // generate random number to decide action
-                float randomNum = (float)PixGame.Random.Next() * totalWeight;
+                float randomNum = PixGame.Random.Next() * totalWeight;
 
                 // iterate actions subtracting chances and choosing if chance falls below
                 foreach (var idleAction in IdleActions)
