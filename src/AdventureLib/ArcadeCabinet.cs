@@ -9,7 +9,7 @@ public class ArcadeCabinet : SimpleInteractObject
     private float soundSeconds;
     private bool lastHasPower;
     private float attractInGameSeconds;
-    private string gameState;
+    private string gameStateName;
 
     public int AttractImageXOffset { get; set; }
     public int AttractImageYOffset { get; set; }
@@ -41,7 +41,7 @@ public class ArcadeCabinet : SimpleInteractObject
         get
         {
             // Each cabinet's game is looked up by name as "Arcade" plus its base name.
-            return PixGame.Instance.GetGameState(gameState) as ArcadeGameState;
+            return PixGame.Instance.GetGameState(gameStateName) as ArcadeGameState;
         }
     }
 
@@ -56,7 +56,7 @@ public class ArcadeCabinet : SimpleInteractObject
     public ArcadeCabinet(string baseName, string gameName)
     {
         BaseName = baseName;
-        gameState = "Arcade" + baseName;
+        gameStateName = "Arcade" + baseName;
         Name = gameName;
         ActionString = "Play \"" + Name + "\"";
 
@@ -159,7 +159,7 @@ public class ArcadeCabinet : SimpleInteractObject
         // pushed.
         AdventureGameState.Instance.Update(0f);
 
-        PixGame.Instance.PushGameState(gameState, false, GameEnded);
+        PixGame.Instance.PushGameState(gameStateName, false, GameEnded);
     }
 
     private void GameEnded()
