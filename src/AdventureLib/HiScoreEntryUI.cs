@@ -16,7 +16,7 @@ namespace AdventureLib
     public class HiScoreEntryUI : VerticalStack
     {
         private ArcadeTextBlock[] initialBlocks;
-        private int hiScorePosition;
+        private int letterIndex;
         private string lastInitials = "AAA";
         public Action FinishAction { get; set; }
         /// <summary>
@@ -24,12 +24,12 @@ namespace AdventureLib
         /// must hold at least one character.
         /// </summary>
         public string Initials { get {
-                string s = "";
+                string initials = "";
                 for (int i = 0; i < 3; i++)
                 {
-                    s += initialBlocks[i].Text[0];
+                    initials += initialBlocks[i].Text[0];
                 }
-                return s;
+                return initials;
             } }
 
         public HiScoreEntryUI()
@@ -59,7 +59,7 @@ namespace AdventureLib
                 // initials as the cursor reaches them.
                 initialBlocks[i].Text = (i == 0) ? lastInitials[0].ToString() : " ";
             }
-            hiScorePosition = 0;
+            letterIndex = 0;
         }
 
         public override void HandleInput(PixInputManager inputManager)
@@ -68,10 +68,10 @@ namespace AdventureLib
             if (inputManager.WasClicked("ArcadeButton1"))
             {
                 PixGame.Instance.PlaySound("DefaultItem");
-                hiScorePosition++;
+                letterIndex++;
                 // The third confirm saves and ends the entry; FinishAction must be set before that
                 // point or the call throws.
-                if (hiScorePosition == 3)
+                if (letterIndex == 3)
                 {
                     lastInitials = Initials;
                     PixSaveState.SetString("ArcadeInitials", lastInitials);
@@ -79,26 +79,26 @@ namespace AdventureLib
                 }
                 else
                 {
-                    initialBlocks[hiScorePosition].Text = lastInitials[hiScorePosition].ToString();
+                    initialBlocks[letterIndex].Text = lastInitials[letterIndex].ToString();
                 }
             }
             else if (inputManager.WasClicked("MenuDown"))
             {
                 // Steps forward through 'A' to 'Z' and wraps back to 'A'. A slot still showing a
                 // space steps to '!', which is not wrapped.
-                char c = initialBlocks[hiScorePosition].Text[0];
+                char c = initialBlocks[letterIndex].Text[0];
                 c++;
                 if (c > 'Z') c = 'A';
-                initialBlocks[hiScorePosition].Text = c.ToString();
+                initialBlocks[letterIndex].Text = c.ToString();
                 PixGame.Instance.PlaySound("DefaultItem");
             }
             else if (inputManager.WasClicked("MenuUp"))
             {
                 // Steps back through the alphabet and wraps 'A' to 'Z'.
-                char c = initialBlocks[hiScorePosition].Text[0];
+                char c = initialBlocks[letterIndex].Text[0];
                 c--;
                 if (c < 'A') c = 'Z';
-                initialBlocks[hiScorePosition].Text = c.ToString();
+                initialBlocks[letterIndex].Text = c.ToString();
                 PixGame.Instance.PlaySound("DefaultItem");
             }
         }
