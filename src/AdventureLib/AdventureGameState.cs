@@ -172,23 +172,23 @@ namespace AdventureLib
             baseDock.VerticalAlignment = EVerticalAlignment.Stretch;
 
             Element = baseDock;
-            VerticalStack dock = new VerticalStack();
-            dock.HorizontalAlignment = EHorizontalAlignment.Stretch;
-            dock.VerticalAlignment = EVerticalAlignment.Stretch;
-            baseDock.Children.Add(dock);
+            VerticalStack screenStack = new VerticalStack();
+            screenStack.HorizontalAlignment = EHorizontalAlignment.Stretch;
+            screenStack.VerticalAlignment = EVerticalAlignment.Stretch;
+            baseDock.Children.Add(screenStack);
             if (TopLetterbox > 0)
             {
-                var upperController = new UIElement();
-                upperController.HorizontalAlignment = EHorizontalAlignment.Stretch;
-                upperController.Height = TopLetterbox;
-                upperController.BackgroundColor = PixColor.Black;
-                dock.Children.Add(upperController);
+                var topLetterboxBar = new UIElement();
+                topLetterboxBar.HorizontalAlignment = EHorizontalAlignment.Stretch;
+                topLetterboxBar.Height = TopLetterbox;
+                topLetterboxBar.BackgroundColor = PixColor.Black;
+                screenStack.Children.Add(topLetterboxBar);
             }
 
             mainDock = new Dock();
             mainDock.VerticalAlignment = EVerticalAlignment.Stretch;
             mainDock.HorizontalAlignment = EHorizontalAlignment.Stretch;
-            dock.Children.Add(mainDock);
+            screenStack.Children.Add(mainDock);
 
             mainDock.VerticalPadding = PixGame.PixelScale * 2;
             // Horizontal padding is at least the title-safe inset and never less than two scaled
@@ -329,16 +329,16 @@ namespace AdventureLib
             }
         };
                 inputButtonDock.Visible = true;
-                dock.Children.Add(inputButtonDock);
+                screenStack.Children.Add(inputButtonDock);
             }
             if (BottomLetterbox > 0)
             {
-                var upperController = new UIElement();
-                upperController.HorizontalAlignment = EHorizontalAlignment.Stretch;
-                upperController.VerticalAlignment = EVerticalAlignment.Bottom;
-                upperController.Height = TopLetterbox;
-                upperController.BackgroundColor = PixColor.Black;
-                dock.Children.Add(upperController);
+                var bottomLetterboxBar = new UIElement();
+                bottomLetterboxBar.HorizontalAlignment = EHorizontalAlignment.Stretch;
+                bottomLetterboxBar.VerticalAlignment = EVerticalAlignment.Bottom;
+                bottomLetterboxBar.Height = TopLetterbox;
+                bottomLetterboxBar.BackgroundColor = PixColor.Black;
+                screenStack.Children.Add(bottomLetterboxBar);
             }
 
             // Fades in over zero seconds, so the screen starts fully visible.
@@ -722,8 +722,7 @@ namespace AdventureLib
         /// </summary>
         public Room GetContainingRoom(string zone, float x, float y)
         {
-            var rooms = this.zones[zone].Rooms;
-            foreach (Room r in rooms)
+            foreach (Room r in zones[zone].Rooms)
             {
                 if (x >= r.StartX && x < r.EndX && y >= r.StartY && y < r.EndY)
                 {
@@ -1067,13 +1066,13 @@ namespace AdventureLib
                 {
                     if (CurrentRoom != null && zoneGroundLevels.ContainsKey(CurrentRoom.Zone))
                     {
-                        int roomGroundLevel = zoneGroundLevels[CurrentRoom.Zone];
+                        int zoneGroundLevel = zoneGroundLevels[CurrentRoom.Zone];
                         // The zone's ground level replaces the bottom bound only while the focus
                         // entity is above it, so an entity that has gone below ground keeps the
                         // full zone height as its bound.
-                        if (CameraFocusEntity.BoundingBox.Bottom < roomGroundLevel)
+                        if (CameraFocusEntity.BoundingBox.Bottom < zoneGroundLevel)
                         {
-                            zoneEndY = roomGroundLevel;
+                            zoneEndY = zoneGroundLevel;
                         }
                     }
                     goalCameraX = CameraFocusEntity.MidX - PixGame.Instance.ScreenWidth / 2;
