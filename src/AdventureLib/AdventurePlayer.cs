@@ -18,14 +18,14 @@ namespace AdventureLib
 		protected InventoryItem collidingItem;
 		private float suppressWalkAnimationSeconds;
 		private int frameDelay;
-		private Func<Pix2DCollidableObject, bool> checkCache;
+		private Func<Pix2DCollidableObject, bool> itemInteractCheck;
 		public InventoryItem Item
 		{
 			get;
 			set;
 		}
-		private StringBuilder xActionString = new StringBuilder();
-		private StringBuilder zActionString = new StringBuilder();
+		private StringBuilder interactActionString = new StringBuilder();
+		private StringBuilder itemActionString = new StringBuilder();
 		public virtual bool DoSpeedRelativeAnimation
 		{
 			get;
@@ -96,8 +96,8 @@ namespace AdventureLib
 				return;
 			}
 
-			xActionString.Clear();
-			zActionString.Clear();
+			interactActionString.Clear();
+			itemActionString.Clear();
 			// Prompts are built while standing still, or for one frame after stopping. Moving with
 			// frameDelay above zero counts it down; otherwise it is set back to 1.
 			if (DX == 0 || frameDelay > 0)
@@ -113,35 +113,35 @@ namespace AdventureLib
 
 				if (collidingEntity != null)
 				{
-					collidingEntity.AppendActionString(xActionString);
+					collidingEntity.AppendActionString(interactActionString);
 				}
 				if (Item != null && Item.IsInteractable && collidingItemInteractableEntity != null && collidingItemInteractableEntity.CanItemInteract(Item))
 				{
 					if (collidingItemInteractableEntity.CanItemInteract(Item))
 					{
-						zActionString.Append(collidingItemInteractableEntity.GetItemInteractText(Item));
+						itemActionString.Append(collidingItemInteractableEntity.GetItemInteractText(Item));
 					}
 				}
 				else if (collidingItem != null && collidingItem.CanPickup() && CanPickUp(collidingItem))
 				{
 					if (collidingItem.Container == null || collidingItem.Container.Open)
 					{
-						collidingItem.AppendTakeActionString(zActionString);
+						collidingItem.AppendTakeActionString(itemActionString);
 					}
 				}
 			}
 
 			// Drop is offered only when nothing else fills the item slot; the default action is
 			// the last fallback.
-			if (zActionString.Length == 0 && Item != null && Item.CanDrop)
+			if (itemActionString.Length == 0 && Item != null && Item.CanDrop)
 			{
-				Item.AppendDropActionString(zActionString);
+				Item.AppendDropActionString(itemActionString);
 			}
-			if (zActionString.Length == 0)
+			if (itemActionString.Length == 0)
 			{
-				zActionString.Append(GetDefaultItemActionString());
+				itemActionString.Append(GetDefaultItemActionString());
 			}
-			AdventureGameState.Instance.SetActionContext(xActionString, zActionString);
+			AdventureGameState.Instance.SetActionContext(interactActionString, itemActionString);
 		}
 
 		protected virtual string GetDefaultItemActionString()
@@ -261,11 +261,11 @@ namespace AdventureLib
 			if (Item != null)
 			{
 				// The delegate is cached so a new one is not allocated each frame.
-				if (checkCache == null)
+				if (itemInteractCheck == null)
 				{
-					checkCache = CheckItemInteract;
+					itemInteractCheck = CheckItemInteract;
 				}
-				closeCollidingItemInteractableEntity = Scene.CheckClosestCollision(this, Mask, "Interactable", checkCache) as InteractableEntity;
+				closeCollidingItemInteractableEntity = Scene.CheckClosestCollision(this, Mask, "Interactable", itemInteractCheck) as InteractableEntity;
 			}
 
 			InteractableEntity newCollidingEntity = null;
