@@ -96,7 +96,7 @@ namespace AdventureLib
                         {
                             if (ent is AdventurePlayer)
                             {
-                                (AdventureGameState.Instance.CameraFocusEntity as MovingActor).GoToX(gesture.Position.X + PixGame2D.Instance.CameraX);
+                                ent.GoToX(gesture.Position.X + PixGame2D.Instance.CameraX);
                             }
                         }
                         break;
