@@ -89,7 +89,7 @@ namespace AdventureLib
 			// the scene, so the new one is the one used.
 			scene = new PixPixelScene();
 
-			// Five slots, matching the loop bound of 5 in ShowAttract and the save keys 0 to 4;
+			// Five slots, matching the save keys 0 to 4;
 			// entries are filled in place, so HiScore is assumed to be a value type.
 			HiScores = new HiScore[5];
 
@@ -327,7 +327,7 @@ namespace AdventureLib
 			// raised by the last game's score.
 			hiScoreText.Text = HiScores[0].Score.ToString("00000");
 			hiScoreStack.Children.Clear();
-			for (int a = 0; a < 5; a++)
+			for (int a = 0; a < HiScores.Length; a++)
 				hiScoreStack.Children.Add(new ArcadeTextBlock((a + 1).ToString() + " " + HiScores[a].Name + "  " + HiScores[a].Score.ToString("00000")));
 		}
 
