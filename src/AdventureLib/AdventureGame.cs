@@ -39,7 +39,7 @@ namespace AdventureLib
 
         // Freelook
         private bool pauseNextFrame;
-        private UIElement uiBak;
+        private UIElement hiddenRootElement;
 
         static AdventureGame()
         {
@@ -173,14 +173,14 @@ namespace AdventureLib
             {
                 if (AdventureGameState.Instance.DrawScene && Instance.UserInterface.RootUIElement != null)
                 {
-                    uiBak = Instance.UserInterface.RootUIElement;
+                    hiddenRootElement = Instance.UserInterface.RootUIElement;
                     Instance.UserInterface.RootUIElement = null;
                 }
                 else if (AdventureGameState.Instance.DrawScene)
                 {
                     AdventureGameState.Instance.DrawScene = false;
-                    // uiBak is null if the first step was skipped because there was no UI.
-                    Instance.UserInterface.RootUIElement = uiBak;
+                    // hiddenRootElement is null if the first step was skipped because there was no UI.
+                    Instance.UserInterface.RootUIElement = hiddenRootElement;
                 }
                 else
                 {
