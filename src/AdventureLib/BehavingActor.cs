@@ -166,13 +166,13 @@ namespace AdventureLib
         /// Also clears Acceleration; otherwise the next Update would push DX straight back up after
         /// the stop.
         /// </summary>
-        public void Stop(float idle)
+        public void Stop(float idleSeconds)
         {
             base.Stop();
 
             Acceleration = 0;
 
-            Pause(idle);
+            Pause(idleSeconds);
         }
 
         /// <summary>
