@@ -361,12 +361,7 @@ namespace AdventureLib
             if (SayTextBucket.TotalCount() == 0)
                 return null;
 
-            // Always null at this point, so the bucket choice is always what is returned.
-            string chosenSentence = null;
-            if (chosenSentence == null)
-                chosenSentence = SayTextBucket.Choose();
-
-            return chosenSentence;
+            return SayTextBucket.Choose();
         }
 
         public override void Draw()
