@@ -44,7 +44,7 @@ namespace AdventureLib
 			// screen: width minus 60 per game and two full-size 200-wide images, shared by the
 			// others. With 3 games on a 1280 screen: (1280-180-400)/(400*2) = 0.875. With one game
 			// the divisor is zero and the result is infinite or NaN.
-			SmallScale = (float)(PixGame.Instance.ScreenWidth - (60 * numGames) - (200 * 2)) / (float)((200 * 2) * (numGames - 1));
+			SmallScale = (float)(PixGame.Instance.ScreenWidth - (60 * numGames) - (200 * 2)) / ((200 * 2) * (numGames - 1));
 			// Starts from the first game and snaps all scales at once instead of animating.
 			SelectIndex(0, true);
 		}

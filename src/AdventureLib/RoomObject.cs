@@ -61,13 +61,13 @@ namespace AdventureLib
                 float vert;
                 if (AdventureGameState.Instance.CameraFocusEntity == null)
                 {
-                    horiz = (float) Math.Abs(MidX - Scene.CameraRectangle.Center.X);
-                    vert = (float) Math.Abs(MidY - Scene.CameraRectangle.Center.Y);
+                    horiz = Math.Abs(MidX - Scene.CameraRectangle.Center.X);
+                    vert = Math.Abs(MidY - Scene.CameraRectangle.Center.Y);
                 }
                 else
                 {
-                    horiz = (float) Math.Abs(MidX - AdventureGameState.Instance.CameraFocusEntity.MidX);
-                    vert = (float) Math.Abs(MidY - AdventureGameState.Instance.CameraFocusEntity.MidY);
+                    horiz = Math.Abs(MidX - AdventureGameState.Instance.CameraFocusEntity.MidX);
+                    vert = Math.Abs(MidY - AdventureGameState.Instance.CameraFocusEntity.MidY);
                 }
 
                 // Each axis is full volume within factor times pixel scale and falls off inversely

@@ -43,7 +43,7 @@ namespace AdventureLib
         {
             // Display time is one second per 12 characters, with a minimum of 3. For example, 24
             // characters give 3 s and 60 characters give 5 s.
-            SayText(text, text == null ? 3f : Math.Max(3f, (float)text.Length / 12f), null);
+            SayText(text, text == null ? 3f : Math.Max(3f, text.Length / 12f), null);
         }
 
         public void SayText(string text, float seconds)

@@ -23,7 +23,7 @@ namespace AdventureLib
 
         protected void StartTimer()
         {
-            timeLengthSeconds = TimeLengthBase + (float)PixGame.Random.Next() * TimeLengthRandom;
+            timeLengthSeconds = TimeLengthBase + PixGame.Random.Next() * TimeLengthRandom;
         }
 
         /// <summary>

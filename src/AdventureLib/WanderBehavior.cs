@@ -51,7 +51,7 @@ namespace AdventureLib
 
         private void UpdateSpeakSeconds()
         {
-            speakSeconds = SpeakSecondsBase + (float)PixGame.Random.Next() * SpeakSecondsRandom;
+            speakSeconds = SpeakSecondsBase + PixGame.Random.Next() * SpeakSecondsRandom;
         }
 
         public override void Update(float secondsElapsed)
@@ -82,10 +82,10 @@ namespace AdventureLib
                 secondsToAction -= secondsElapsed;
                 if (secondsToAction <= 0)
                 {
-                    secondsToAction = 1 + (float)PixGame.Random.Next() * 2;
+                    secondsToAction = 1 + PixGame.Random.Next() * 2;
 
                     // pick a direction or stop
-                    if (Actor.Acceleration == 0 || (float)PixGame.Random.Next() < 0.6f)
+                    if (Actor.Acceleration == 0 || PixGame.Random.Next() < 0.6f)
                     {
                         // Near a closed room end, the actor turns back inward: within two actor
                         // widths of the movement limit.
@@ -128,7 +128,7 @@ namespace AdventureLib
                                     {
                                         // Pickup may return a different object or null, so its
                                         // result replaces closest.
-                                        closest = closest.Pickup(Actor, true) as InventoryItem;
+                                        closest = closest.Pickup(Actor, true);
                                         if (closest != null)
                                         {
                                             Actor.Stop();
