@@ -242,7 +242,7 @@ namespace AdventureLib
             float v = xDirection * RunSpeed;
             // Drag is worked out from this frame's velocity but subtracted on the next frame. If
             // it would reverse the direction, velocity is set to zero instead.
-            float compV = DX * Drag * secondsElapsed * 15;
+            float nextDrag = DX * Drag * secondsElapsed * 15;
             if (Math.Abs(previousDrag) > Math.Abs(DX))
             {
                 DX = 0;
@@ -252,7 +252,7 @@ namespace AdventureLib
                 DX -= previousDrag;
             }
             DX += v * secondsElapsed;
-            previousDrag = compV;
+            previousDrag = nextDrag;
             if (DX != 0)
             {
                 // Speeds below one scaled pixel are set to zero, so the actor stops cleanly.
@@ -360,18 +360,18 @@ namespace AdventureLib
             // they were walking, or "Stand" if that pose is missing.
             if (!(this is AdventurePlayer))
             {
-                string newSeg;
+                string standSequence;
                 if (Animation.CurrentSequence.Name.EndsWith("Left"))
                 {
-                    newSeg = "StandLeft";
+                    standSequence = "StandLeft";
                 }
                 else
                 {
-                    newSeg = "StandRight";
+                    standSequence = "StandRight";
                 }
-                if (Animation.HasSequence(newSeg))
+                if (Animation.HasSequence(standSequence))
                 {
-                    Animation.PlaySequence(newSeg);
+                    Animation.PlaySequence(standSequence);
                 }
                 else
                 {

@@ -55,11 +55,11 @@ namespace AdventureLib
                 // pieces shift left.
                 if (StartImageOffset != 0)
                 {
-                    var damageSourceRect = new Rectangle(StartImageOffset, 0,
+                    var croppedSourceRect = new Rectangle(StartImageOffset, 0,
                         startImage.Width - StartImageOffset, startImage.Height);
-                    graphicsContext.DrawImage(startImage, (int) curX, (int) Y, Depth, ref damageSourceRect,
+                    graphicsContext.DrawImage(startImage, (int) curX, (int) Y, Depth, ref croppedSourceRect,
                         trueColor);
-                    curX += damageSourceRect.Width;
+                    curX += croppedSourceRect.Width;
                 }
                 else
                 {
@@ -79,9 +79,9 @@ namespace AdventureLib
                 // An end offset crops that many pixels from the end piece's right.
                 if (EndImageOffset != 0)
                 {
-                    var damageSourceRect = new Rectangle(0, 0,
+                    var croppedSourceRect = new Rectangle(0, 0,
                         endImage.Width - EndImageOffset, endImage.Height);
-                    graphicsContext.DrawImage(endImage, (int) curX, (int) Y, Depth, ref damageSourceRect, trueColor);
+                    graphicsContext.DrawImage(endImage, (int) curX, (int) Y, Depth, ref croppedSourceRect, trueColor);
                 }
                 else
                 {
