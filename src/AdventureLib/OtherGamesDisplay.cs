@@ -95,11 +95,11 @@ namespace AdventureLib
 				}
 				else
 				{
-					var g = stack.Children[i] as GameDisplay;
-					g.Selected = false;
+					var display = stack.Children[i] as GameDisplay;
+					display.Selected = false;
 					if (instantly)
 					{
-						g.Image.Scale = SmallScale;
+						display.Image.Scale = SmallScale;
 					}
 				}
 			}

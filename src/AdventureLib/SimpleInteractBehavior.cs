@@ -108,7 +108,7 @@ namespace AdventureLib
         {
             base.Simulate(secondsElapsed);
 
-            // Info with an interaction duration don't need to have
+            // Objects with an interaction duration don't need to have
             // anything call StopInteraction()
             if (TotalElapsedSeconds > InteractObject.InteractSeconds)
             {
