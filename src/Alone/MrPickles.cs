@@ -115,10 +115,7 @@ namespace Alone
             return false;
         }
 
-        /// <summary>
-        /// Despite the name, this counts down to the next howl.
-        /// </summary>
-        public float secondsSinceHowl = 0;
+        public float secondsUntilHowl = 0;
 
         public override void Update(float secondsElapsed)
         {
@@ -126,15 +123,15 @@ namespace Alone
 
             if (Howling && !Covered)
             {
-                secondsSinceHowl -= secondsElapsed;
+                secondsUntilHowl -= secondsElapsed;
 
-                if (secondsSinceHowl < 0)
+                if (secondsUntilHowl < 0)
                 {
                     Animation.PlaySequence("Howl", 0, true);
                     PlaySound("DogHowl");
 
                     // The next howl waits 2 seconds plus a random extra.
-                    secondsSinceHowl = 2 + PixGame.Random.Next(4);
+                    secondsUntilHowl = 2 + PixGame.Random.Next(4);
                 }
             }
         }
