@@ -20,12 +20,12 @@ namespace Alone
             AddObject(Window);
 
             //cupboard
-            Cupboard cup = new Cupboard();
-            cup.X = StartX + PixGame.PixelScale * 50;
-            cup.Y = FloorBack - cup.Height;
-            AddObject(cup);
+            Cupboard cupboard = new Cupboard();
+            cupboard.X = StartX + PixGame.PixelScale * 50;
+            cupboard.Y = FloorBack - cupboard.Height;
+            AddObject(cupboard);
 
-            cup.AddItem(new ClockKey());
+            cupboard.AddItem(new ClockKey());
 
             //dresser
             var dresser = new ItemContainer();

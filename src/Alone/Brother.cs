@@ -319,19 +319,19 @@ namespace Alone
             // is showing.
             if (!ReadyForBed && Item == null && AdventureGameState.Instance.CameraFocusEntity != null && Room == AdventureGameState.Instance.CameraFocusEntity.Room)
             {
-                InventoryItem itemt = Scene.CheckClosestCollision(this, "InventoryItem") as InventoryItem;
+                InventoryItem nearbyItem = Scene.CheckClosestCollision(this, "InventoryItem") as InventoryItem;
 
-                if (itemt != null)
+                if (nearbyItem != null)
                 {
                     // Detergent is taken only while he is chasing the RC car in the laundry room.
                     // Any other item must be a comic he is allowed to pick up.
-                    if ((CanPickUp(itemt) && itemt is ComicBook)
-                        || (itemt is Detergent && CurrentBehavior is FollowAndTalkBehavior
+                    if ((CanPickUp(nearbyItem) && nearbyItem is ComicBook)
+                        || (nearbyItem is Detergent && CurrentBehavior is FollowAndTalkBehavior
                         && (CurrentBehavior as FollowAndTalkBehavior).FollowObject is RCCar && Room is LaundryRoom))
                     {
-                        itemt.Pickup(this, true);
+                        nearbyItem.Pickup(this, true);
 
-                        Item = itemt;
+                        Item = nearbyItem;
 
                         ItemPickedUp(Item);
 

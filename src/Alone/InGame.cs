@@ -261,8 +261,8 @@ namespace Alone
             Garage garage = new Garage();
             AddRoom("Garage", garage);
             AddSideDoor(new SideDoor(), garage, porch);
-            Backyard backyardFront = new Backyard();
-            AddRoom("Backyard", backyardFront);
+            Backyard backyard = new Backyard();
+            AddRoom("Backyard", backyard);
 
             //Upstairs going down
             Bedroom bedroom = new Bedroom();

@@ -78,17 +78,17 @@ namespace Alone
                 Spark();
                 Spark();
                 InGame.Instance.Player.SayText("Ha! No more\nTV signals tonight!");
-                LivingRoom lr = InGame.Instance.GetRoom("LivingRoom") as LivingRoom;
-                lr.TV.Break();
-                lr.Dad.Sleep();
+                LivingRoom livingRoom = InGame.Instance.GetRoom("LivingRoom") as LivingRoom;
+                livingRoom.TV.Break();
+                livingRoom.Dad.Sleep();
                 // Moves the target hour to 18 at a slow 0.1 speed, so dusk arrives gradually.
                 AloneRoom.DesiredTimeOfDay = 18;
                 AdventureGameState.Instance.TimeOfDaySpeed = 0.1f;
-                FrontYard fy = InGame.Instance.GetRoom("FrontYard") as FrontYard;
+                FrontYard frontYard = InGame.Instance.GetRoom("FrontYard") as FrontYard;
                 // If the mowing is still going, the front yard's entry line notes it being dark.
-                if (fy.Neighbor.Lawnmower.On)
+                if (frontYard.Neighbor.Lawnmower.On)
                 {
-                    fy.PlayerSayText = "It's getting dark and\nhe's *still* mowing...";
+                    frontYard.PlayerSayText = "It's getting dark and\nhe's *still* mowing...";
                 }
                 return true;
             }
