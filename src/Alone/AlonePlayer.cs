@@ -14,8 +14,8 @@ namespace Alone
 		private float normalRunSpeed;
 		public bool WearingSlippers { get; set; }
 
-		private StringBuilder interact = new StringBuilder("Stop Driving");
-		private StringBuilder item = new StringBuilder();
+		private StringBuilder interactText = new StringBuilder("Stop Driving");
+		private StringBuilder itemText = new StringBuilder();
 
 		public AlonePlayer()
 		{
@@ -113,11 +113,11 @@ namespace Alone
 					RCCar rcCar = Scene.CheckCollision(this, "RCCar") as RCCar;
 					// Cleared each frame so the item prompt disappears when the car is out of
 					// reach.
-					item.Clear();
+					itemText.Clear();
 					if (rcCar != null)
 					{
-						item.Append("Pick Up Car");
-                        AdventureGameState.Instance.SetActionContext(interact, item);
+						itemText.Append("Pick Up Car");
+                        AdventureGameState.Instance.SetActionContext(interactText, itemText);
 						
 						if (PixGame.InputManager.WasPressed("Item"))
 						{
@@ -131,7 +131,7 @@ namespace Alone
 					}
 					else
 					{
-                        AdventureGameState.Instance.SetActionContext(interact, item);
+                        AdventureGameState.Instance.SetActionContext(interactText, itemText);
 					}
 				}
 			}

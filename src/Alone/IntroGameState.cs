@@ -117,7 +117,7 @@ namespace Alone
                      {
                          // Stops the bus shake, then clears the scene but keeps the sequence,
                          // since it still drives the remaining steps.
-                         doBus = false;
+                         busRunning = false;
                          scene.RemoveAllObjectsExcept(introSequence);
                          scene.AddObject(introCredits);
                      },
@@ -150,7 +150,7 @@ namespace Alone
             screenFade = new ScreenFade(PixColor.Black, 0.01f);
         }
 
-        private bool doBus = true;
+        private bool busRunning = true;
 
         public override void Start()
         {
@@ -244,7 +244,7 @@ namespace Alone
             scene.AddObject(kid);
 
             currentY = PixGame.Random.Next() * Scale * 2;
-            doBus = true;
+            busRunning = true;
 
             // The letterbox shows only the bus area, cutting two scaled pixels off the bottom.
             letterBox.SetVisibleArea(new Rectangle(
@@ -285,7 +285,7 @@ namespace Alone
             }
             else
             {
-                if (doBus)
+                if (busRunning)
                 {
                     if (busSound != null)
                         busSound.SetVolume(screenFade.CurrentValue);

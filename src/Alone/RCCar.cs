@@ -93,7 +93,7 @@ namespace Alone
 
             base.Update(secondsElapsed);
 
-            float dx = Math.Abs(DX);
+            float speed = Math.Abs(DX);
 
             if (DX > 0 && oldDX <= 0)
                 Animation.PlaySequence("WalkRight");
@@ -101,7 +101,7 @@ namespace Alone
             if (DX < 0 && oldDX >= 0)
                 Animation.PlaySequence("WalkLeft");
 
-            if (dx > 0)
+            if (speed > 0)
             {
                 moveFrames++;
 
@@ -111,7 +111,7 @@ namespace Alone
                     carSound = PixGame.Instance.StartSound("RemoteCar", true);
 
                 if (carSound != null)
-                    carSound.SetVolume(Math.Min(dx / PixGame.PixelScale * .01f, 1));
+                    carSound.SetVolume(Math.Min(speed / PixGame.PixelScale * .01f, 1));
             }
             else
             {
