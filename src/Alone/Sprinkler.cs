@@ -116,9 +116,9 @@ namespace Alone
 			return true;
 		}
 
-		public override void Update(float secondElapsed)
+		public override void Update(float secondsElapsed)
 		{
-			base.Update(secondElapsed);
+			base.Update(secondsElapsed);
 			if (On)
 			{
 				// Emits every frame while on.

@@ -187,9 +187,9 @@ namespace Alone
                 PlaySound("Click");
         }
 
-        public override void Update(float secondElapsed)
+        public override void Update(float secondsElapsed)
         {
-            base.Update(secondElapsed);
+            base.Update(secondsElapsed);
             if (tvSound != null)
                 tvSound.SetVolume(Volume);
         }
