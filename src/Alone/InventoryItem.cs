@@ -71,7 +71,7 @@ namespace Alone
     public class Pyjamas : InventoryItem
     {
         /// <summary>
-        /// Whether these pyjamas have been washed or not.
+        /// Whether these pyjamas are wet or not.
         /// </summary>
         public bool Wet { get; set; }
         /// <summary>
@@ -197,7 +197,7 @@ namespace Alone
         public override void RemovedFromGame()
         {
             base.RemovedFromGame();
-            Kitten.Targets.Remove(this as RoomObject);
+            Kitten.Targets.Remove(this);
         }
     }
 
@@ -519,7 +519,7 @@ namespace Alone
                 {
                     music = PixGame.Instance.StartSound("Rhodes", true);
                     music.SetVolume(Volume);
-                    UpdateNote();
+                    ScheduleNextNote();
                 }
             }
             else if (music != null)
@@ -529,7 +529,7 @@ namespace Alone
             }
         }
 
-        private void UpdateNote()
+        private void ScheduleNextNote()
         {
             // One note per beat at 83 beats per minute, about 0.72 seconds apart.
             nextNoteSeconds += 60f / 83;
@@ -550,7 +550,7 @@ namespace Alone
                     //Emit a particle
                     if (music != null && Volume > 0)
                         noteParticleSystem.Emit("MusicNote", MidX, Y, -PixGame.PixelScale * 5, 0f, Depth - 0.01f, PixColor.White);
-                    UpdateNote();
+                    ScheduleNextNote();
                 }
             }
         }
