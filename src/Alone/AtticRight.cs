@@ -57,12 +57,12 @@ namespace Alone
             {
                 // When lit, the overlay is made fully transparent; otherwise it is drawn at full
                 // opacity.
-                darkImage.Color = new PixColor(0, 0, 0, 0);
+                darkImage.Color = PixColor.Transparent;
                 lit = true;
             }
             else
             {
-                darkImage.Color = new PixColor(255, 255, 255, 255);
+                darkImage.Color = PixColor.White;
                 lit = false;
             }
         }
