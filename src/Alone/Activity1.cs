@@ -22,8 +22,7 @@ namespace Alone
             var game = new AloneGame(Game.ScreenWidth, Game.ScreenHeight);
 
 
-            float extraHorizontalFraction = .25f;
-            game.SetScreenScale(screenWidth: 0, screenHeight: 768, padding: 0, mobilePadding: 0, extraHorizontalFraction: extraHorizontalFraction);
+            game.SetScreenScale(screenWidth: 0, screenHeight: 768, padding: 0, mobilePadding: 0, extraHorizontalFraction: .25f);
 
             return game;
         }
