@@ -31,7 +31,7 @@ namespace Alone
             table = new Table();
             table.X = StartX + PixGame.PixelScale * 35;
             table.Y = FloorMid - table.Height;
-            table.OnAddItem = TableItem;
+            table.OnAddItem = TableItemAdded;
             AddObject(table);
 
             //kitchen shelf
@@ -69,7 +69,7 @@ namespace Alone
         /// Runs whenever an item is placed on the table; any item other than wine or ice cream is
         /// left there with no reaction.
         /// </summary>
-        private void TableItem()
+        private void TableItemAdded()
         {
             //once the wine bottle or ice cream is put on the table, mom gets a bit tipsy
             if (table.Item is WineBottle || table.Item is IceCream)

@@ -13,12 +13,12 @@ namespace Alone
         public LaundryRoom() : base("HouseFront", 2, 1, "LaundryRoom")
         {
             //detergent
-            Detergent det = new Detergent();
-            det.X = StartX + PixGame.PixelScale * 5;
-            det.Y = FloorMid - det.Height;
+            Detergent detergent = new Detergent();
+            detergent.X = StartX + PixGame.PixelScale * 5;
+            detergent.Y = FloorMid - detergent.Height;
             // The detergent records its floor level, presumably so it can drop or move back to it.
-            det.FloorLevel = FloorMid;
-            AddObject(det);
+            detergent.FloorLevel = FloorMid;
+            AddObject(detergent);
 
             //furnace
             Furnace furnace = new Furnace();
@@ -29,10 +29,10 @@ namespace Alone
             AddObject(furnace);
 
             //washing machine
-            WashingMachine wash = new WashingMachine();
-            wash.X = StartX + PixGame.PixelScale * 60;
-            wash.Y = FloorMid - wash.Height;
-            AddObject(wash);
+            WashingMachine washer = new WashingMachine();
+            washer.X = StartX + PixGame.PixelScale * 60;
+            washer.Y = FloorMid - washer.Height;
+            AddObject(washer);
 
             //clothes dryer
             ClothesDryer dryer = new ClothesDryer();
