@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using PixelEngine.Utilities;
 
 namespace PixelEngine
 {
