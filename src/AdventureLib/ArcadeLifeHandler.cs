@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Utils;
 
 namespace AdventureLib
 {

@@ -1,7 +1,5 @@
 using PixelEngine;
 using Microsoft.Xna.Framework;
-using PixelEngine.Graphics;
-using PixelEngine.Collision;
 
 namespace AdventureLib
 {

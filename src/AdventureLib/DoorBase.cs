@@ -1,9 +1,6 @@
 using System;
 using PixelEngine;
-using PixelEngine.Graphics;
-using PixelEngine.Collision;
 using Microsoft.Xna.Framework;
-using PixelEngine.Utils;
 
 namespace AdventureLib
 {

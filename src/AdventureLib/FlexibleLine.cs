@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Graphics;
-using PixelEngine.Collision;
-using PixelEngine.Utils;
 
 namespace AdventureLib
 {

@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using System;
 using PixelEngine;
-using PixelEngine.Utils;
 using Microsoft.Xna.Framework.Input.Touch;
-using PixelEngine.Input;
 
 namespace AdventureLib
 {

@@ -1,11 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Audio;
-using PixelEngine.Graphics;
-using PixelEngine.Input;
-using PixelEngine.Serialization;
-using PixelEngine.Utils;
 
 namespace AdventureLib
 {

@@ -1,7 +1,4 @@
 using PixelEngine;
-using PixelEngine.Graphics;
-using PixelEngine.Collision;
-using PixelEngine.Serialization;
 using Microsoft.Xna.Framework;
 
 namespace AdventureLib

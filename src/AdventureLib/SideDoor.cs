@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Graphics;
-using PixelEngine.Collision;
 
 namespace AdventureLib
 {

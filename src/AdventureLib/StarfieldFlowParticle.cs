@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Graphics;
-using PixelEngine.Utils;
 
 namespace AdventureLib
 {

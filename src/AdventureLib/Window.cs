@@ -1,5 +1,4 @@
 using PixelEngine;
-using PixelEngine.Graphics;
 
 namespace AdventureLib
 {
