@@ -2,7 +2,6 @@ using AdventureLib;
 using PixelEngine;
 
 using Alone;
-using static Alone.Thing;
 
 namespace Alone
 {

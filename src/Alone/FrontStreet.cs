@@ -1,7 +1,6 @@
 using AdventureLib;
 
 using Alone;
-using static Alone.Thing;
 using PixelEngine;
 
 namespace Alone

@@ -2,7 +2,6 @@ using AdventureLib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using PixelEngine;
-using PixelEngine.Attributes;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using AdventureLib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using PixelEngine;
-using PixelEngine.Attributes;
 
 namespace Alone
 {

@@ -1,7 +1,6 @@
 using AdventureLib;
 using Microsoft.Xna.Framework;
 using PixelEngine;
-using PixelEngine.Attributes;
 using System;
 using System.Collections.Generic;
 

@@ -1,8 +1,6 @@
 using AdventureLib;
 using PixelEngine;
 
-using static Alone.Thing;
-
 namespace Alone
 {
     /// <summary>
