@@ -14,7 +14,7 @@ namespace Alone
             Detergent detergent = new Detergent();
             detergent.X = StartX + PixGame.PixelScale * 5;
             detergent.Y = FloorMid - detergent.Height;
-            // The detergent records its floor level, presumably so it can drop or move back to it.
+            // The detergent records its floor level, which it lands on when it falls.
             detergent.FloorLevel = FloorMid;
             AddObject(detergent);
 

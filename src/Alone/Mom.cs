@@ -19,7 +19,7 @@ namespace Alone
             Animation = new PixAnimation(PixGame.Instance.GetImage("Mom"));
 
             Animation.AddSequence("Stand", new int[] { 0 }, 0);
-            // The trailing true presumably loops the sequence. The call keeps playing until
+            // The trailing true loops the sequence, so the call keeps playing until
             // DrinkWine replaces it.
             Animation.AddSequence("StandPhone", new int[] { 1, 2, 2, 1, 3, 1, 1, 2 }, 1.8f, true);
             Animation.AddSequence("DrinkWine", new int[] { 4, 5 }, .6f, true);
