@@ -4,13 +4,11 @@ namespace PixelEngine
 {
     /// <summary>
     /// A game state for showing a game's logo screen
+    /// Logo splash. It fades in, holds, fades out, waits delaySecs, then moves to
+    /// followGameState. A "Continue" tap skips straight to the next state.
     /// </summary>
     public class SimpleLogoGameState : UIGameState
     {
-        /// <summary>
-        /// Logo splash. It fades in, holds, fades out, waits delaySecs, then moves to
-        /// followGameState. A "Continue" tap skips straight to the next state.
-        /// </summary>
         private Dock mainDock;
         private ImageElement logoImage;
         private bool doDispose;
