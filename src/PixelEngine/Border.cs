@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 namespace PixelEngine
 {
   /// <summary>
-  /// Represents a simple border that can be added to any PixUIElement
+  /// Represents a simple border that can be added to any UIElement
   /// </summary>
   public class Border : UIElementWrapper
   {
