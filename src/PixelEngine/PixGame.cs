@@ -466,7 +466,7 @@ namespace PixelEngine
 		}
 
 		/// <summary>
-		/// This method adds all of the object's collision groups to the current scene's collision manager.
+		/// Adds the object to the current scene.
 		/// </summary>
 		public void AddObject(PixObject obj)
 		{
@@ -504,7 +504,7 @@ namespace PixelEngine
 		}
 
 		/// <summary>
-		/// This function returns the closes object to the given entity in an OrderedList as defined by a sweep-and-prune broadphase collision detection method.
+		/// Returns the object of the collision group closest to the given entity, if nearer than maxDistance.
 		/// </summary>
 		public Pix2DCollidableObject FindClosest(Pix2DCollidableObject entity, string collisionGroup, float maxDistance)
 		{
