@@ -36,8 +36,8 @@ namespace PixelEngine
             VerticalAlignment = EVerticalAlignment.Center
         })
         {
-            // Assumes the base puts the content inside a NinePatch child; otherwise the cast
-            // throws.
+            // Without simple images the base wraps the content in a NinePatch, whose child is
+            // the text block.
             textBlock = (TextBlock)((NinePatch)Child).Child;
             TextColor = DefaultTextColor;
         }
