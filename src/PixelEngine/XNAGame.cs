@@ -78,7 +78,7 @@ namespace PixelEngine
         private bool    pausedByGuide;
         private bool    catchExceptions;
         private bool    drawingImages;
-        private float   frameRate = 1.0f / 60.0f;
+        private float   secondsPerFrame = 1.0f / 60.0f;
         private bool    forceTrialMode;
         private VertexBuffer quadVertexBuffer;
         private IndexBuffer quadIndexBuffer;
