@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 namespace PixelEngine
 {
 	/// <summary>
-	/// A raw image (2d bitmap) that can be drawn or easily retrieved from the level manager.
 	/// A 2D image backed by a texture. It can keep an optional CPU copy of the pixels (data),
 	/// and may share another image's texture through BaseImage.
 	/// </summary>
@@ -191,7 +190,7 @@ namespace PixelEngine
 
 
         /// <summary>
-        /// Constructs a new pixel image whose texture is a render target that supports PreserveContents
+        /// Constructs a new pixel image with a blank texture of the given size
         /// </summary>
         /// <param name="width">The width of the image</param>
         /// <param name="height">The height of the image</param>
@@ -202,7 +201,7 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// Constructs a new pixel image whose texture is a render target that supports PreserveContents
+        /// Constructs a new pixel image with a blank texture of the given size
         /// </summary>
         /// <param name="width">The width of the image</param>
         /// <param name="height">The height of the image</param>
