@@ -62,7 +62,7 @@ namespace PixelEngine
         }
 
         /// <summary>
-        /// Constructs a new pixel image with a pixel color array, defaults the have the image data be cached
+        /// Constructs a new pixel image, with a pixel color array when cacheData is set
         /// </summary>
         /// <param name="width">The width of the image</param>
         /// <param name="height">The height of the image</param>

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 namespace PixelEngine
 {
     /// <summary>
-    /// This structure defines a single touch which may durable for multiple frames.
+    /// This structure defines a single touch which may last for multiple frames.
     /// </summary>
 	public struct PixTouch
 	{
