@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 namespace PixelEngine
 {
     /// <summary>
-    /// Maps buttons to a mapping.
+    /// Maps keyboard keys, with an optional modifier, to a named input.
     /// </summary>
     public class KeyMapping : InputMappingBase
     {

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 
 namespace PixelEngine
 {
-    // Element with a child element that fills the wrapper
+    // Wrapper whose child is the top element of a stack of elements
     public class OverlayStack : UIElementWrapper
     {
         public int Count => elementStack.Count;
