@@ -169,8 +169,8 @@ namespace PixelEngine
             // apply screen shake
             if (cameraShakeSecondsLeft > 0)
             {
-                // add half the dx. then multiply it by a random number to add the whole thing randomly
-                // then take a percentag of that by dividing how much is left of the shake time by the total
+                // subtract half the dx, then add dx times a random number from 0 to 1, for an offset
+                // within half the dx either way; then scale that by the share of shake time left
                 float shakePercentage = cameraShakeSecondsLeft / cameraShakeSeconds;
                 // shakePercentage runs from 1 down toward 0 as the shake time runs out. For
                 // example, 0.25 s left of a 1 s shake scales the offset to a quarter.
