@@ -176,7 +176,7 @@ namespace PixelEngine
                             wordWrapped.Append(curLine.Substring(0, lastSpace));
                             // Moves the index back one so the carry below starts at the
                             // overflowing character itself.
-                            lastSpace--;    // clip off last space
+                            lastSpace--;
                         }
                         else
                         {
