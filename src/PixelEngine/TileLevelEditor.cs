@@ -260,12 +260,12 @@ namespace PixelEngine {
 			// Converts the screen centre into scale-independent coordinates before the scale
 			// changes, so the same point stays centred. At scale 2, a centre at 400 becomes 200,
 			// and at scale 3 the camera is put so that 600 is the centre.
-			Vector2 centerTile = new Vector2(PixGame2D.Instance.CameraX + PixGame.Instance.ScreenWidth / 2, PixGame2D.Instance.CameraY + PixGame.Instance.ScreenHeight / 2) / TileContext.Scale;
+			Vector2 unscaledCenter = new Vector2(PixGame2D.Instance.CameraX + PixGame.Instance.ScreenWidth / 2, PixGame2D.Instance.CameraY + PixGame.Instance.ScreenHeight / 2) / TileContext.Scale;
 			TileContext.Scale = scale;
-			Vector2 offset = centerTile * TileContext.Scale - new Vector2(PixGame.Instance.ScreenWidth / 2, PixGame.Instance.ScreenHeight / 2);
+			Vector2 cameraPosition = unscaledCenter * TileContext.Scale - new Vector2(PixGame.Instance.ScreenWidth / 2, PixGame.Instance.ScreenHeight / 2);
 
-			PixGame2D.Instance.CameraX = offset.X;
-			PixGame2D.Instance.CameraY = offset.Y;
+			PixGame2D.Instance.CameraX = cameraPosition.X;
+			PixGame2D.Instance.CameraY = cameraPosition.Y;
 
 			UpdateMiniMapScale();
 		}
