@@ -319,7 +319,7 @@ namespace PixelEngine
                     switch (prefixLine[0])
                     {
                         case 'I':
-                            // The invariant culture matches the writer, so "1.5" reads back the
+                            // The invariant culture matches the writer, so numbers read back the
                             // same on any device locale.
                             Prefs[prefixLine.Substring(1)] = int.Parse(valueLine, CultureInfo.InvariantCulture);
                             break;
