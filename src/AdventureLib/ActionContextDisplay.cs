@@ -19,7 +19,7 @@ namespace AdventureLib
         private BorderedTouchButton itemButton;
 
         private bool desiredVisible;
-        private int supressFrames;
+        private int suppressFrames;
         private float fadeSpeed = 5f;
 
         public ActionContextDisplay(PixFont font, PixColor labelColor, PixColor textColor, EActionContextDisplayType displayType)
@@ -104,7 +104,7 @@ namespace AdventureLib
                         Alpha = 1f;
                         // On first appearance, drawing is skipped for two frames, giving the
                         // layout update flagged below time to run before the panel is seen.
-                        supressFrames = 2;
+                        suppressFrames = 2;
                         Visible = true;
                     }
                 }
@@ -124,9 +124,9 @@ namespace AdventureLib
         {
             // Each call while the counter is above zero uses up one skipped frame instead of
             // drawing.
-            if (supressFrames > 0)
+            if (suppressFrames > 0)
             {
-                supressFrames--;
+                suppressFrames--;
             }
             else {base.DrawContents();}
         }
