@@ -32,7 +32,7 @@ namespace AdventureLib
 
 		public static EActionContextDisplayType? ForceActionContextDisplayType { get; set; }
 
-        // Coming back from demo?
+        // Whether the game opens with the company logo.
         public bool ShowLogo { get; set; }
 
         private bool purchaseRequested;

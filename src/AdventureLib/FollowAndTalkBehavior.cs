@@ -41,8 +41,7 @@ namespace AdventureLib
 
         private void UpdateSpeakSeconds()
         {
-            // The result depends on the range PixGame.Random.Next() returns; a SpeakSecondsRandom
-            // of 0 gives exactly SpeakSecondsBase.
+            // From SpeakSecondsBase up to SpeakSecondsBase plus SpeakSecondsRandom seconds.
             speakSeconds = SpeakSecondsBase + (PixGame.Random.Next() * SpeakSecondsRandom);
         }
 

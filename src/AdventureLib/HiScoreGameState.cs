@@ -90,7 +90,7 @@ namespace AdventureLib
 			scene = new PixPixelScene();
 
 			// Five slots, matching the save keys 0 to 4;
-			// entries are filled in place, so HiScore is assumed to be a value type.
+			// entries are filled in place, which works because HiScore is a struct.
 			HiScores = new HiScore[5];
 
 			BronzeScore = 1000;

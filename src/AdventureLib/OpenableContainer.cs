@@ -122,8 +122,7 @@ namespace AdventureLib
                 Occupier.Animation.PlaySequence("GestureBack");
             }
 
-            // Duration lies between 0.75 and 1.25 times InteractSeconds if the random value is in
-            // 0 to 1.
+            // Duration lies between 0.75 and 1.25 times InteractSeconds.
             CurrentInteractSeconds = InteractSeconds * 0.75f + InteractSeconds * 0.5f * PixGame.Random.Next();
             DoBehaviorAction(FinishInteractAction, CurrentInteractSeconds);
         }
