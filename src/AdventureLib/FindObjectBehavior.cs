@@ -160,7 +160,7 @@ namespace AdventureLib
                 {
                     // Opens only when the actor is at a movement limit or within 3 pixel scales of
                     // the door centre and actually overlaps it. The probe bypasses the zone check,
-                    // as in Update.
+                    // as in BehavingActor.Update.
                     if (door == desiredDoor &&
                         (Actor.X == Actor.StartMoveX || Actor.BoundingBox.Right == Actor.EndMoveX || Math.Abs(Actor.MidX - door.MidX) < PixGame.PixelScale * 3) &&
                         PixelCollision.CheckCollision(Actor, door))

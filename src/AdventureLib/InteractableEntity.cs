@@ -121,7 +121,7 @@ namespace AdventureLib
         {
             // Inventory items keep their occupier when leaving a room.
             base.RemovedFromRoom();
-            // We clean up the occupier when item changes to room ruining entity
+            // Any other object ends its interaction when it leaves a room.
             if (!(this is InventoryItem) && Occupier != null)
             {
                 StopInteraction();
@@ -145,8 +145,7 @@ namespace AdventureLib
                 Occupier.Animation.PlaySequence(InteractAnimation);
             }
 
-            // Duration lies between 0.75 and 1.25 times InteractSeconds if the random value is in
-            // 0 to 1.
+            // Duration lies between 0.75 and 1.25 times InteractSeconds.
             CurrentInteractSeconds = InteractSeconds * 0.75f + InteractSeconds * 0.5f * PixGame.Random.Next();
             DoBehaviorAction(FinishInteractAction, CurrentInteractSeconds);
         }

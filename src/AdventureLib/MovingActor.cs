@@ -21,7 +21,7 @@ namespace AdventureLib
         public float Drag { get; set; }
 
         /// <summary>
-        /// How far a sprite should move on its own if a bounds interruption occurs
+        /// Direction (-1 or 1) to walk in for one frame, as if from input; cleared once used
         /// </summary>
         public float ForceMove { get; set; }
 

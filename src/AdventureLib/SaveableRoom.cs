@@ -50,8 +50,8 @@ namespace AdventureLib
                     (room as SaveableRoom).SaveState();
                 }
             }
-            // Room states are always written, but the store is saved only when SaveContents is
-            // set.
+            // Rooms write their state only when SaveContents is set, and only then is the store
+            // saved.
             if(SaveContents)
             {
                 RoomSaveState.Save();

@@ -15,7 +15,7 @@ namespace AdventureLib
         private System.Action finishAction;
         private float depthBak;
 
-        // Used by SayLine
+        // Counts down to the next line from SayTextBucket
         private float sayTextSeconds;
 
         public SimpleInteractBehavior()
