@@ -336,7 +336,7 @@ namespace AdventureLib
                 var bottomLetterboxBar = new UIElement();
                 bottomLetterboxBar.HorizontalAlignment = EHorizontalAlignment.Stretch;
                 bottomLetterboxBar.VerticalAlignment = EVerticalAlignment.Bottom;
-                bottomLetterboxBar.Height = TopLetterbox;
+                bottomLetterboxBar.Height = BottomLetterbox;
                 bottomLetterboxBar.BackgroundColor = PixColor.Black;
                 screenStack.Children.Add(bottomLetterboxBar);
             }
