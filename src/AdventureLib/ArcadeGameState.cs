@@ -8,6 +8,10 @@ namespace AdventureLib
 {
 	public class ArcadeGameState : PopupGameState
 	{
+		/// <summary>
+		/// Stop, StartGame, DoStopGame, Update and DrawImages use ArcadeParticleSystem without a
+		/// null check, unlike Start, so it must be assigned before the state runs.
+		/// </summary>
 		public static PixelParticleSystem ArcadeParticleSystem { get; set; }
 		public static int ArcadePixelScale { get; set; }
 		public static bool ShowTouchControls { get; set; }
@@ -180,10 +184,6 @@ namespace AdventureLib
 			StartGame();
 		}
 
-		/// <summary>
-		/// Stop, StartGame, DoStopGame, Update and DrawImages use ArcadeParticleSystem without a
-		/// null check, unlike Start, so it must be assigned before the state runs.
-		/// </summary>
 		public override void Stop()
 		{
 			base.Stop();
