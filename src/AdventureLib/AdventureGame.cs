@@ -15,7 +15,7 @@ namespace AdventureLib
     }
 
     /// <summary>
-    /// Main game class: input setup, resizing, pause menu, purchases and debug freelook.
+    /// Main game class: input setup, resizing, pause menu, purchases and debug pausing.
     /// </summary>
     public class AdventureGame : PixGame2D
     {
@@ -37,7 +37,7 @@ namespace AdventureLib
 
         private bool purchaseRequested;
 
-        // Freelook
+        // Debug pause, frame advance and UI toggle
         private bool pauseNextFrame;
         private UIElement hiddenRootElement;
 

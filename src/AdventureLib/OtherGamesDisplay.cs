@@ -41,7 +41,7 @@ namespace AdventureLib
 		public void UpdateScale()
 		{
 			// SmallScale is the scale of every unselected game, fitted so the row fills the
-			// screen: width minus 60 per game and two full-size 200-wide images, shared by the
+			// screen: width minus 60 per game and one full-size 400-wide image, shared by the
 			// others. With 3 games on a 1280 screen: (1280-180-400)/(400*2) = 0.875. With one game
 			// the divisor is zero and the result is infinite or NaN.
 			SmallScale = (float)(PixGame.Instance.ScreenWidth - (60 * numGames) - (200 * 2)) / ((200 * 2) * (numGames - 1));
