@@ -40,18 +40,18 @@ namespace Alone
 			GarageDoor.Y = FloorFront - GarageDoor.Height;
 			AddObject(GarageDoor);
 
-			// Add light switch
+			// Add the door control switch
 
-			WallSwitch lightSwitch = new WallSwitch();
-			lightSwitch.ActionString = "Use Door Control";
-			lightSwitch.SwitchAction = delegate()
+			WallSwitch doorSwitch = new WallSwitch();
+			doorSwitch.ActionString = "Use Door Control";
+			doorSwitch.SwitchAction = delegate()
 			{
 				GarageDoor.PlaySound("Click");
 				GarageDoor.Toggle();
 			};
-			lightSwitch.X = StartX + PixGame.PixelScale * 55;
-			lightSwitch.Y = FloorBack - PixGame.PixelScale * 10;
-			AddObject(lightSwitch);
+			doorSwitch.X = StartX + PixGame.PixelScale * 55;
+			doorSwitch.Y = FloorBack - PixGame.PixelScale * 10;
+			AddObject(doorSwitch);
 
 			// Add shelves with stuff on them.
 
