@@ -26,11 +26,11 @@ namespace Alone
             PlayerSayText = "Mr. Peabody is always mowing.\nHe's so annoying!";
 
             //front fence
-            var tiled = new TiledObject("FrontFence", 19);
+            var fence = new TiledObject("FrontFence", 19);
             // Depth 0.91 to 0.95 layers the fence, the bushes and tree, and the dog house in the
             // foreground.
-            tiled.Depth = 0.91f;
-            AddObject(tiled, 0, NextYardGroundLevel);
+            fence.Depth = 0.91f;
+            AddObject(fence, 0, NextYardGroundLevel);
 
             //peabody
             Neighbor = new Peabody();

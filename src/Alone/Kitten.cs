@@ -74,14 +74,14 @@ namespace Alone
 
             if (Sleeping == false && PixGame.Random.Next() < .05f)
             {
-                foreach (RoomObject o in Targets)
+                foreach (RoomObject target in Targets)
                 {
                     // Only yarn that is not in a container and lies within 2 scaled pixels gets
                     // the kitten's current velocity added to it.
-                    if (o is Yarn && (o as Yarn).Container == null && GetDistance(o) < PixGame.PixelScale * 2)
+                    if (target is Yarn && (target as Yarn).Container == null && GetDistance(target) < PixGame.PixelScale * 2)
                     {
-                        o.DX += DX;
-                        o.DY += DY;
+                        target.DX += DX;
+                        target.DY += DY;
                     }
                 }
 
@@ -98,13 +98,13 @@ namespace Alone
                     // decides it instead.
                     bool right = PixGame.Random.Next() < .5f;
 
-                    foreach (RoomObject o in Targets)
+                    foreach (RoomObject target in Targets)
                     {
-                        if (Math.Abs(o.BoundingBox.Bottom - BoundingBox.Bottom) < PixGame.PixelScale * 2)
+                        if (Math.Abs(target.BoundingBox.Bottom - BoundingBox.Bottom) < PixGame.PixelScale * 2)
                         {
-                            float dx = o.MidX - MidX;
+                            float dx = target.MidX - MidX;
 
-                            if (Math.Abs(dx) < PixGame.PixelScale * 40 || Room == o.Room)
+                            if (Math.Abs(dx) < PixGame.PixelScale * 40 || Room == target.Room)
                             {
                                 right = dx > 0;
                                 break;

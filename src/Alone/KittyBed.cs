@@ -50,16 +50,16 @@ namespace Alone
 						{
 							// The achievement needs every kitten asleep, not only this one, so the
 							// whole list is checked each time.
-							bool pass = true;
+							bool allAsleep = true;
 							foreach (Kitten k in InGame.Instance.Kittens)
 							{
 								if (!k.Sleeping)
 								{
-									pass = false;
+									allAsleep = false;
 									break;
 								}
 							}
-							if (pass)
+							if (allAsleep)
 							{
 								AppStore.AchievementInterface.AwardAchievement("KittensAsleep");
 							}
