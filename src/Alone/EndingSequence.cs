@@ -39,7 +39,7 @@ namespace Alone
                         Scene.RemoveAllObjectsExcept(this);
                         Scene.AddObject(credits);
                     },
-                    FinishCheck = (a) => credits.Finished
+                    FinishCheck = (step) => credits.Finished
                 },
 
                 //game over

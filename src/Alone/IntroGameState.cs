@@ -121,7 +121,7 @@ namespace Alone
                          scene.RemoveAllObjectsExcept(introSequence);
                          scene.AddObject(introCredits);
                      },
-                     FinishCheck = (a) => introCredits.Finished
+                     FinishCheck = (step) => introCredits.Finished
                 },
 
                 //start game
