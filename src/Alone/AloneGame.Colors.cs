@@ -16,7 +16,7 @@ namespace Alone
 
 
         /// <summary>
-        /// This game keeps no save data of its own; room state is saved through SaveableRoom.
+        /// This game keeps no save data of its own.
         /// </summary>
         public string GetSaveData()
         {

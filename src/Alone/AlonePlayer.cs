@@ -40,7 +40,7 @@ namespace Alone
 
 			if (Room is LaundryRoom)
 			{
-				// Drop in the laundry room also ends driving and faces the player right.
+				// Drop in the laundry room also stops the player and faces her right.
 				Stop();
 				Animation.PlaySequence("WalkRight");
 			}

@@ -12,7 +12,7 @@ namespace Alone
 
 		public override PixColor LightColor
 		{
-			// Gray light from one level; OutsideRoom and LivingRoom supply that level.
+			// Gray light from one level; OutsideRoom, AtticRoom and LivingRoom override that level.
 			get { return new PixColor(LightLevel, LightLevel, LightLevel); }
 		}
 		

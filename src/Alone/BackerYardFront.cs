@@ -5,7 +5,7 @@ namespace Alone
 	public class BackerYardFront : OutsideRoom
 	{
 		/// <summary>
-		/// Starts 57 scaled pixels past the fourth room, not on the grid, so the float constructor
+		/// Starts 57 scaled pixels into the fourth room, not on the grid, so the float constructor
 		/// is used.
 		/// </summary>
 		public BackerYardFront() : base("HouseFront", RoomWidth * 3 + PixelEngine.PixGame.PixelScale * 57,
