@@ -3,13 +3,13 @@ using PixelEngine;
 
 namespace Alone
 {
+    /// <summary>
+    /// The parents' bedroom, where the meditating Mom hears the player when the music stops.
+    /// </summary>
     public class BedroomParents : InsideRoom
     {
         public InsideWindow Window { get; private set; }
 
-        /// <summary>
-        /// The parents' bedroom, where the meditating Mom hears the player when the music stops.
-        /// </summary>
         public BedroomParents() : base("HouseFront", 2, -1, "BedroomParents")
         {
             //window

@@ -200,6 +200,9 @@ namespace Alone
         }
     }
 
+    /// <summary>
+    /// Ladder that can go up to the roof.
+    /// </summary>
     public class Ladder : InventoryItem
     {
         /// <summary>
@@ -234,9 +237,6 @@ namespace Alone
         /// </summary>
         private bool CanExtend { get { return !extended && (Room is Porch || Room is Backyard || Room is Hallway); } }
 
-        /// <summary>
-        /// Ladder that can go up to the roof.
-        /// </summary>
         public Ladder() : base()
         {
             Animation = new PixAnimation(PixGame.Instance.GetImage("Ladder"));
