@@ -36,8 +36,6 @@ namespace Alone
 
 		public override void DropItem()
 		{
-			// Stop driving if we drop the car.
-
 			if (Room is LaundryRoom)
 			{
 				// Drop in the laundry room also stops the player and faces her right.
