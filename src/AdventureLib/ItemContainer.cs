@@ -8,8 +8,8 @@ namespace AdventureLib
     /// </summary>
     public class ItemContainer : InteractableEntity
     {
-        protected float oldItemDepth;
-        protected float oldItemCollisionPriority;
+        private float oldItemDepth;
+        private float oldItemCollisionPriority;
         private int maxItemWidth;
 
         public virtual bool Open { get; set; }
@@ -130,8 +130,7 @@ namespace AdventureLib
             if (Open | force)
             {
                 Room.RemoveObject(Item);
-                Item.Depth = oldItemDepth;
-                Item.CollisionPriority = oldItemCollisionPriority;
+                RestoreItemDepthAndPriority();
                 Item.Container = null;
                 Item = null;
                 return true;
@@ -157,6 +156,15 @@ namespace AdventureLib
             Item.CollisionPriority = CollisionPriority + 0.01f;
             CenterItem();
             Room.AddObject(Item);
+        }
+
+        /// <summary>
+        /// Gives the item back the depth and priority that PlaceItem saved.
+        /// </summary>
+        protected void RestoreItemDepthAndPriority()
+        {
+            Item.Depth = oldItemDepth;
+            Item.CollisionPriority = oldItemCollisionPriority;
         }
 
         protected virtual void CenterItem()
@@ -193,8 +201,7 @@ namespace AdventureLib
             if (Open && Item != null)
             {
                 Room.RemoveObject(Item, true);
-                Item.Depth = oldItemDepth;
-                Item.CollisionPriority = oldItemCollisionPriority;
+                RestoreItemDepthAndPriority();
             }
         }
     }

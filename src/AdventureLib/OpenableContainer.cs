@@ -96,8 +96,7 @@ namespace AdventureLib
                 // As when the container leaves the room, the item gets its own depth and priority
                 // back, so opening again saves them and not the placed ones.
                 Room.RemoveObject(Item);
-                Item.Depth = oldItemDepth;
-                Item.CollisionPriority = oldItemCollisionPriority;
+                RestoreItemDepthAndPriority();
             }
 
             PlaySound(OpenCloseSound);
